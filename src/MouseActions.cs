@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Sytavia.OGL;
-using Sytavia.CSpaceEngine.Coordinates;
 
 namespace SpaceTactics35
 {

@@ -6,8 +6,6 @@ using Sytavia.CSpaceEngine.FixedArithmetic;
 
 using Sytavia.OGL;
 
-using Sytavia.Collections;
-using Sytavia.Math;
 
 namespace SpaceTactics35
 {

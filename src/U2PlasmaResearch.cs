@@ -8,8 +8,6 @@ using Sytavia.OGL;
 using Sytavia.CSpaceEngine;
 using Sytavia.CSpaceEngine.FixedArithmetic;
 
-using Sytavia.Collections;
-using Sytavia.Math;
 
 namespace SpaceTactics35
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Sytavia.CSpaceEngine;
+using FixedArithmetic = Sytavia.CSpaceEngine.FixedArithmetic;
 
 namespace SpaceTactics35
 {

@@ -36,6 +36,10 @@ namespace SpaceTactics35
             {
                 new U2ReseachFastShip()
             };
+        static U2Hangar()
+        {
+            prototypes.Add(1002, new U2Hangar(new VectorFixed(), 0, false, null, null));
+        }
         public override Fixed getDamage()
         {
             return (Fixed)0;
@@ -153,7 +157,7 @@ namespace SpaceTactics35
             // Lazy load on first request so the OpenAL buffer is created only after the audio
             // device exists, not during static type initialisation.
             if (oalbuf == null)
-                oalbuf = new OpenALAdvBuffer(Properties.Resources.snd_u2);
+                oalbuf = new OpenALAdvBuffer(Properties.Resources.snd_u2hangar);
             return oalbuf;
         }
 
@@ -212,18 +216,8 @@ namespace SpaceTactics35
         public override object getTexture()
         {
             if (tex == null)
-                tex = new Texture(Properties.Resources.tex_u2factory);
+                tex = new Texture(Properties.Resources.tex_u2hangar);
             return tex;
-        }
-    }
-
-    class U2Attacker: Unit
-    {
-        public U2Attacker(VectorFixed v, Fixed a, bool fb, Player o, List<Sprite> s):base(v,a,fb,o,s)
-        {
-        }
-        public U2Attacker(VectorFixed v, Fixed a, bool fb, Player o, List<Sprite> s, int id) : base(v, a, fb, o, s, id)
-        {
         }
     }
 
@@ -310,13 +304,13 @@ namespace SpaceTactics35
         }
     }
 
-    class U2SimpleMissile:Unit
+    class U2MissileBase:Unit
     {
-        public U2SimpleMissile(VectorFixed v, Fixed a, bool fb, Player o, List<Sprite> s) :
+        public U2MissileBase(VectorFixed v, Fixed a, bool fb, Player o, List<Sprite> s) :
             base(v, a, fb, o, s)
         {
         }
-        public U2SimpleMissile(VectorFixed v, Fixed a, bool fb, Player o, List<Sprite> s, int id) : base(v, a, fb, o, s, id)
+        public U2MissileBase(VectorFixed v, Fixed a, bool fb, Player o, List<Sprite> s, int id) : base(v, a, fb, o, s, id)
         {
         }
         /// <summary>
@@ -509,7 +503,7 @@ namespace SpaceTactics35
     /// <summary>
     /// Homing missile.
     /// </summary>
-    class U2HomingMissile: U2SimpleMissile
+    class U2HomingMissile: U2MissileBase
     {
         public U2HomingMissile(VectorFixed v, Fixed a, bool fb, Player o, List<Sprite> s) :
             base( v,  a,  fb,  o, s)
@@ -627,7 +621,7 @@ namespace SpaceTactics35
     /// Derives from ResearchBase rather than Research, unlike the unlock researches; it only adds
     /// an upgrader and unlocks no units.
     /// </summary>
-    class U2PlasmaResearch:ResearchBase
+    class U2PlasmaWeaponResearch:ResearchBase
     {
         public override Fixed getTrainingTime()
         {
@@ -642,7 +636,7 @@ namespace SpaceTactics35
         static Dictionary<Type, Upgrade> upgrades = new Dictionary<Type, Upgrade>();
         static Unit u = new U2Hangar(new VectorFixed(), 0, false, null, null);
         static Fixed[] cost = { (Fixed)500, (Fixed)500 };
-        static U2PlasmaResearch()
+        static U2PlasmaWeaponResearch()
         {
             ug.upgraders = new List<IUpgrader>();
             // Upgraders run against hangar units when research completes; the effect of
@@ -702,7 +696,7 @@ namespace SpaceTactics35
     }
 
 
-    class U2FusionResearch : ResearchBase
+    class U2FusionArmorResearch : ResearchBase
     {
         public override Fixed getTrainingTime()
         {
@@ -717,7 +711,7 @@ namespace SpaceTactics35
         static Dictionary<Type, Upgrade> upgrades = new Dictionary<Type, Upgrade>();
         static Unit u = new U2Hangar(new VectorFixed(), 0, false, null, null);
         static Fixed[] cost = { (Fixed)500, (Fixed)500 };
-        static U2FusionResearch()
+        static U2FusionArmorResearch()
         {
             ug.upgraders = new List<IUpgrader>();
             ug.upgraders.Add(new FusionArmorUpgrader());
@@ -1125,8 +1119,8 @@ namespace SpaceTactics35
         static List<ITrainable> _trains = new List<ITrainable>
             {
                 new U2ReseachFastShip(),
-                new U2FusionResearch(),
-                new U2PlasmaResearch(),
+                new U2FusionArmorResearch(),
+                new U2PlasmaWeaponResearch(),
                 new U2OpticalResearch()
             };
         static Texture tex = null;
