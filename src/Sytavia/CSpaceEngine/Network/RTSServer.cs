@@ -27,6 +27,19 @@ namespace Sytavia.CSpaceEngine
         {
         }
 
+        /// <summary>
+        /// Starts accepting clients on the port; throws if the port cannot be listened on.
+        /// </summary>
+        public void startListening(int port)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void stopListening()
+        {
+            throw new NotImplementedException();
+        }
+
         public bool isNetworkingEnabled()
         {
             return false;
