@@ -7,12 +7,23 @@ namespace SpaceTactics35
     {
         public HTMLTechtreeGenerator(BijectiveDictionary<Type, UnitTreeNode> nodes)
         {
-            throw new NotImplementedException();
+            original = nodes;
+            tree = new BijectiveDictionary<Type, UnitTreeNode>();
+            foreach (Type t in nodes.Keys)
+            {
+                UnitTreeNode node;
+                nodes.TryGetValue(t, out node);
+                tree.Add(t, new ExtendedUnitTreeNode(node));
+            }
         }
 
+        /// <summary>
+        /// The pages of tree's nodes, which generateUnitTree filled.
+        /// </summary>
         void createTechTreePages()
         {
-            throw new NotImplementedException();
+            foreach (UnitTreeNode node in tree.Values)
+                createTechTreePage(node);
         }
     }
 }
