@@ -88,6 +88,10 @@ namespace Sytavia.CSpaceEngine
         private int groupNumber = -1;
         private Fixed speed;
         private UnitBase targetUnit;
+        /// <summary>
+        /// The target was picked by the unit itself, not ordered: it is followed only while seen.
+        /// </summary>
+        private bool autoTarget;
         private bool returning;
         private int cooldownTicks;
         private int age;
@@ -535,6 +539,7 @@ namespace Sytavia.CSpaceEngine
             action = a;
             target = targetU != null ? targetU.position : point;
             targetUnit = targetU;
+            autoTarget = false;
             returning = a == Action.Load && content.total() >= capacity();
         }
 
@@ -634,7 +639,10 @@ namespace Sytavia.CSpaceEngine
                     {
                         UnitBase enemy = engine.findEnemyInSight(this);
                         if (enemy != null)
+                        {
                             order(Action.Attack, enemy.position, enemy);
+                            autoTarget = true;
+                        }
                     }
                     break;
             }
@@ -699,6 +707,11 @@ namespace Sytavia.CSpaceEngine
                 return;
             }
             Fixed reach = range() + targetUnit.size;
+            if (autoTarget && distance > lineOfSight() + targetUnit.size)
+            {
+                order(Action.NONE, position, null);
+                return;
+            }
             if (distance > reach)
             {
                 moveTowards(target, reach - size);

@@ -97,7 +97,7 @@ namespace Sytavia.CSpaceEngine
             {
                 if (i > 0)
                     sb.Append(",");
-                sb.Append(amounts[i]);
+                sb.Append(amounts[i].ToString());
             }
             return sb.Append("]").ToString();
         }
