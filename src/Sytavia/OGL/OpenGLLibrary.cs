@@ -59,6 +59,10 @@ namespace Sytavia.OGL
         [DllImport(LIB)] internal static extern void glGenTextures(int n, out uint textures);
         [DllImport(LIB)] internal static extern void glBindTexture(uint target, uint texture);
         [DllImport(LIB)] internal static extern void glTexParameteri(uint target, uint pname, int param);
+        [DllImport(LIB)] internal static extern IntPtr glXChooseVisual(IntPtr display, int screen, int[] attributes);
+        [DllImport(LIB)] internal static extern IntPtr glXCreateContext(IntPtr display, IntPtr visual, IntPtr shareList, bool direct);
+        [DllImport(LIB)] internal static extern bool glXMakeCurrent(IntPtr display, IntPtr drawable, IntPtr context);
+        [DllImport(LIB)] internal static extern void glXQueryDrawable(IntPtr display, IntPtr drawable, int attribute, ref uint value);
         [DllImport(LIB)] internal static extern void glTexImage2D(uint target, int level, int internalFormat, int width, int height, int border, uint format, uint type, IntPtr pixels);
     }
 }

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace SpaceTactics35.Tests
+{
+    /// <summary>
+    /// The real game window under X (Xvfb): it draws with OpenGL and its command line reaches the
+    /// console.
+    /// </summary>
+    public class WindowTests
+    {
+        /// <summary>
+        /// The last frame; Mesa's software GLX keeps it after the swap.
+        /// </summary>
+        private const uint GL_BACK = 0x0405;
+        private const uint GL_RGB = 0x1907;
+        private const uint GL_UNSIGNED_BYTE = 0x1401;
+
+        [DllImport("libGL.so.1")] private static extern void glReadBuffer(uint mode);
+        [DllImport("libGL.so.1")] private static extern void glReadPixels(int x, int y, int width, int height, uint format, uint type, byte[] pixels);
+
+        [Fact]
+        public void windowDrawsAndRunsCommands()
+        {
+            Exception error = null;
+            // Every form and the GL context live on this one thread.
+            Thread ui = new Thread(delegate()
+            {
+                try
+                {
+                    run();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            ui.Join();
+            if (error != null)
+                throw new Exception("A játékablak tesztje elbukott.", error);
+        }
+
+        private static void pump(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(5);
+            }
+        }
+
+        private static void run()
+        {
+            St35Window w = new St35Window();
+            try
+            {
+                w.Show();
+                pump(1000);
+
+                int width = w.ClientSize.Width, height = w.ClientSize.Height;
+                byte[] pixels = new byte[width * height * 3];
+                glReadBuffer(GL_BACK);
+                glReadPixels(0, 0, width, height, GL_RGB, GL_UNSIGNED_BYTE, pixels);
+                Assert.Contains(pixels, b => b > 100);
+
+                w.sendCommand("/help");
+                GameConsole console = (GameConsole)typeof(St35Window)
+                    .GetField("gameConsole", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(w);
+                Assert.Contains("ADDPLAYER : ", console.getLastLines(100));
+            }
+            finally
+            {
+                List<Form> open = new List<Form>();
+                foreach (Form f in Application.OpenForms)
+                    open.Add(f);
+                foreach (Form f in open)
+                    f.Dispose();
+            }
+        }
+    }
+}
