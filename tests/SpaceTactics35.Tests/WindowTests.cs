@@ -27,17 +27,36 @@ namespace SpaceTactics35.Tests
         [Fact]
         public void windowDrawsAndRunsCommands()
         {
+            onWindow(run);
+        }
+
+        /// <summary>
+        /// Runs the body with the shown game window on a thread of its own, where every form and
+        /// the GL context live, and closes the forms after.
+        /// </summary>
+        internal static void onWindow(Action<St35Window> body)
+        {
             Exception error = null;
-            // Every form and the GL context live on this one thread.
             Thread ui = new Thread(delegate()
             {
+                St35Window w = new St35Window();
                 try
                 {
-                    run();
+                    w.Show();
+                    pump(1000);
+                    body(w);
                 }
                 catch (Exception e)
                 {
                     error = e;
+                }
+                finally
+                {
+                    List<Form> open = new List<Form>();
+                    foreach (Form f in Application.OpenForms)
+                        open.Add(f);
+                    foreach (Form f in open)
+                        f.Dispose();
                 }
             });
             ui.SetApartmentState(ApartmentState.STA);
@@ -47,7 +66,7 @@ namespace SpaceTactics35.Tests
                 throw new Exception("A játékablak tesztje elbukott.", error);
         }
 
-        private static void pump(int milliseconds)
+        internal static void pump(int milliseconds)
         {
             DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
             while (DateTime.Now < end)
@@ -57,33 +76,23 @@ namespace SpaceTactics35.Tests
             }
         }
 
-        private static void run()
+        internal static string console(St35Window w)
         {
-            St35Window w = new St35Window();
-            try
-            {
-                w.Show();
-                pump(1000);
+            GameConsole c = (GameConsole)typeof(St35Window)
+                .GetField("gameConsole", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(w);
+            return c.getLastLines(100);
+        }
 
-                int width = w.ClientSize.Width, height = w.ClientSize.Height;
-                byte[] pixels = new byte[width * height * 3];
-                glReadBuffer(GL_BACK);
-                glReadPixels(0, 0, width, height, GL_RGB, GL_UNSIGNED_BYTE, pixels);
-                Assert.Contains(pixels, b => b > 100);
+        private static void run(St35Window w)
+        {
+            int width = w.ClientSize.Width, height = w.ClientSize.Height;
+            byte[] pixels = new byte[width * height * 3];
+            glReadBuffer(GL_BACK);
+            glReadPixels(0, 0, width, height, GL_RGB, GL_UNSIGNED_BYTE, pixels);
+            Assert.Contains(pixels, b => b > 100);
 
-                w.sendCommand("/help");
-                GameConsole console = (GameConsole)typeof(St35Window)
-                    .GetField("gameConsole", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(w);
-                Assert.Contains("ADDPLAYER : ", console.getLastLines(100));
-            }
-            finally
-            {
-                List<Form> open = new List<Form>();
-                foreach (Form f in Application.OpenForms)
-                    open.Add(f);
-                foreach (Form f in open)
-                    f.Dispose();
-            }
+            w.sendCommand("/help");
+            Assert.Contains("ADDPLAYER : ", console(w));
         }
     }
 }
