@@ -9,10 +9,6 @@ using Sytavia.CSpaceEngine.FixedArithmetic;
 using Sytavia.MathStuff;
 using Xunit;
 
-// The network test seeds the one DeterministicRandom stream on both sides; no other test may draw
-// from it meanwhile.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace SpaceTactics35.Tests
 {
     public class NetworkTests
