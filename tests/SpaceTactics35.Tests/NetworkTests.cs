@@ -99,6 +99,7 @@ namespace SpaceTactics35.Tests
             up.chatMessage = "Kliens:szia";
             client.sendPacketUp(up);
             Assert.True(step(() => ss.console.getLastLines(1) == "Kliens:szia" && clientConsole.getLastLines(1) == "Kliens:szia", host, guest));
+            Assert.Contains("*** Kliens csatlakozott.", ss.console.getLastLines(5));
             NetworkPacket down = new NetworkPacket();
             down.type = NetworkPacket.PacketType.CHAT;
             down.chatMessage = "Host:hello";
@@ -167,7 +168,7 @@ namespace SpaceTactics35.Tests
             server.startListening(port);
             client.connect("127.0.0.1", port, 34);
             guest.setClient(client);
-            Assert.True(step(() => console.getLastLines(1).Contains("A host verziója:35,a te verziód: 34"), host, guest));
+            Assert.True(step(() => console.getLastLines(5).Contains("A host verziója:35,a te verziód: 34"), host, guest));
             server.stopListening();
         }
     }

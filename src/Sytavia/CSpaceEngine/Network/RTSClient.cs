@@ -44,6 +44,10 @@ namespace Sytavia.CSpaceEngine
             np.chatMessage = name;
             np.version = version;
             link.send(np);
+            NetworkPacket hello = new NetworkPacket();
+            hello.type = NetworkPacket.PacketType.chat_message;
+            hello.chatMessage = "*** " + name + " csatlakozott.";
+            link.send(hello);
         }
 
         public void sendPacketUp(NetworkPacket np)
