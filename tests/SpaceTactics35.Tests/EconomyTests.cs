@@ -133,5 +133,18 @@ namespace SpaceTactics35.Tests
             Assert.Single(a.getUnits(), u => u is U2FastShip);
             Assert.Equal(1000 - 500 - 240, (double)a.getResources().getResource(0));
         }
+
+        [Fact]
+        public void anUpgraderResearchChangesTheUnitsOfTheTypeItKeys()
+        {
+            TestWorld w = new TestWorld();
+            Player a = w.addPlayer("a", 1, true);
+            UnitBase hangar = w.add<U2Hangar>(a, 0, 0);
+            UnitBase skylab = w.add<U2Skylab>(a, 500, 0);
+            double before = (double)hangar.damageFrom(100, UnitBase.DamageType.OPTICAL);
+            a.research(new U2OpticalResearch());
+            Assert.Equal(before * System.Math.Pow(0.97, 20), (double)hangar.damageFrom(100, UnitBase.DamageType.OPTICAL), 1);
+            Assert.Equal(before, (double)skylab.damageFrom(100, UnitBase.DamageType.OPTICAL), 1);
+        }
     }
 }
