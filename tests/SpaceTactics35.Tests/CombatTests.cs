@@ -81,5 +81,22 @@ namespace SpaceTactics35.Tests
             Assert.True(target.isUnderAttack());
             Assert.Equal(4000 - 23, (double)target.getHitPoints(), 1);
         }
+
+        [Fact]
+        public void aBuildingDefendsItselfWithoutLeavingItsPlace()
+        {
+            TestWorld w = new TestWorld();
+            Player a = w.addPlayer("a", 1, true);
+            Player b = w.addPlayer("b", 2, false);
+            UnitBase centre = w.add<U2ColonyCenter>(a, 0, 0);
+            UnitBase far = w.add<U2Scout>(b, 2000, 0);
+            w.run(25 * 20);
+            Assert.Equal(Fixed.ZERO, centre.getPosition().x);
+            Assert.Equal(40, (double)far.getHitPoints());
+            UnitBase near = w.add<U2Scout>(b, 800, 0);
+            w.run(50);
+            Assert.True(near.getHitPoints() < 40);
+            Assert.Equal(Fixed.ZERO, centre.getPosition().x);
+        }
     }
 }

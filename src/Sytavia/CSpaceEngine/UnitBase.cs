@@ -89,7 +89,8 @@ namespace Sytavia.CSpaceEngine
         private Fixed speed;
         private UnitBase targetUnit;
         /// <summary>
-        /// The target was picked by the unit itself, not ordered: it is followed only while seen.
+        /// The target was picked by the unit itself, not ordered: a ship follows it only while it
+        /// sees it, a building (not built inside a trainer) does not leave its place for it.
         /// </summary>
         private bool autoTarget;
         private bool returning;
@@ -638,7 +639,7 @@ namespace Sytavia.CSpaceEngine
                     if (attacks() && weapon != null && !projectile && age % 5 == 0)
                     {
                         UnitBase enemy = engine.findEnemyInSight(this);
-                        if (enemy != null)
+                        if (enemy != null && (isInternalBuilt() || inReach(enemy)))
                         {
                             order(Action.Attack, enemy.position, enemy);
                             autoTarget = true;
@@ -707,7 +708,7 @@ namespace Sytavia.CSpaceEngine
                 return;
             }
             Fixed reach = range() + targetUnit.size;
-            if (autoTarget && distance > lineOfSight() + targetUnit.size)
+            if (autoTarget && (distance > lineOfSight() + targetUnit.size || (!isInternalBuilt() && distance > reach)))
             {
                 order(Action.NONE, position, null);
                 return;
@@ -737,6 +738,11 @@ namespace Sytavia.CSpaceEngine
             shot.order(Action.Attack, target, targetUnit);
             engine.spawn(shot);
             shot.emitSelectionSound();
+        }
+
+        private bool inReach(UnitBase other)
+        {
+            return (other.position - position).length() <= range() + other.size;
         }
 
         private void controlHarvest(RTSEngine engine)
