@@ -67,8 +67,11 @@ namespace SpaceTactics35.Tests
                 w.sendCommand("/createworld 3");
                 Assert.Equal("Világegyetem", w.engine.players[0].getName());
                 Assert.Equal(6, w.engine.players[0].getUnits().Count);
-                w.sendCommand("/setmapsize 4000");
-                w.sendCommand("/seed 11 12");
+                string file = System.IO.Path.GetTempFileName();
+                System.IO.File.WriteAllText(file, "/setmapsize 4000\n/seed 11 12\n");
+                w.sendCommand("/fetch " + file);
+                w.sendCommand("/fetch " + file + ".nincs");
+                Assert.Contains("A művelete .NET kívételt dobott: System.IO.FileNotFoundException", WindowTests.console(w));
                 Assert.Equal(4000, (double)w.engine.mapSize);
                 Assert.Equal(11u, DeterministicRandom.m_w);
                 Assert.Equal(12u, DeterministicRandom.m_z);

@@ -93,6 +93,66 @@ namespace SpaceTactics35.Tests
 
             w.sendCommand("/help");
             Assert.Contains("ADDPLAYER : ", console(w));
+            w.sendCommand("/version");
+            w.sendCommand("/getlatency");
+            w.sendCommand("/seed 1");
+            w.sendCommand("szia mindenki");
+            string text = console(w);
+            Assert.Contains("Játék verzió: 35", text);
+            Assert.Contains("A latency most 2 frame", text);
+            Assert.Contains("A véletlenszámgenerátornak két alapszáma van.", text);
+            Assert.Contains("<Játékos>:szia mindenki", text);
+        }
+
+        private static object field(St35Window w, string name)
+        {
+            return typeof(St35Window).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(w);
+        }
+
+        private static void call(St35Window w, string method, object e)
+        {
+            typeof(St35Window).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(w, new object[] { e });
+        }
+
+        [Fact]
+        public void keysOpenTheWindowsAndTheCameraFollowsWheelSpaceAndMinimap()
+        {
+            onWindow(delegate(St35Window w)
+            {
+                string[] forms = { "gameMenu", "gameConsole", "playersForm", "settingsForm", "quickChat" };
+                Keys[] keys = { Keys.Escape, Keys.C | Keys.Control, Keys.P | Keys.Control, Keys.S | Keys.Control, Keys.Return };
+                for (int i = 0; i < keys.Length; i++)
+                {
+                    Form f = (Form)field(w, forms[i]);
+                    f.Hide();
+                    call(w, "OnKeyDown", new KeyEventArgs(keys[i]));
+                    call(w, "OnKeyUp", new KeyEventArgs(Keys.None));
+                    Assert.True(f.Visible, forms[i]);
+                    f.Close();
+                    Assert.False(f.Visible || f.IsDisposed, forms[i]);
+                }
+
+                double zoom = w.getRecZoom();
+                call(w, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 400, 300, -120));
+                Assert.True(w.getRecZoom() > zoom);
+                call(w, "OnKeyDown", new KeyEventArgs(Keys.Space));
+                Assert.Equal(w.ClientSize.Height, w.getRecZoom());
+
+                w.sendCommand("/addplayer Bob human 1 0 0 255");
+                pump(600);
+                // Right of the minimap's centre: the camera goes that far right of the map's centre.
+                double aspect = (double)w.ClientSize.Width / w.ClientSize.Height;
+                int x = (int)((1 - 0.78) / 2 * w.ClientSize.Width), y = (int)((2 - 0.15 * aspect) / 2 * w.ClientSize.Height);
+                call(w, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                call(w, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                Assert.InRange(w.getCenter().x, 4000, 5300);
+                Assert.InRange(w.getCenter().y, -700, 700);
+
+                w.sendCommand("/fullscreen");
+                Assert.False(w.ControlBox);
+                w.sendCommand("/fullscreen");
+                Assert.True(w.ControlBox);
+            });
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Sytavia.CSpaceEngine
         protected List<UnitBase> units = new List<UnitBase>();
         protected List<UnitBase> selectedUnits = new List<UnitBase>();
         protected Dictionary<UnitBase, bool> selectionData = new Dictionary<UnitBase, bool>();
-        protected bool selectionChanged;
+        protected bool selectionChanged = true;
         /// <summary>
         /// A unit of another player whose stats show while nothing of this player is selected.
         /// </summary>
