@@ -584,7 +584,9 @@ namespace Sytavia.CSpaceEngine
                 int id = 0;
                 foreach (PlayerBase p in players)
                     id = System.Math.Max(id, p.getId() + 1);
-                neutral = new PlayerBase("Világegyetem", new Vector3D(1, 1, 1), false, false, false, -1, id);
+                // Of the players' own kind, as every peer makes it from the player list.
+                Type kind = players.Count > 0 ? players[0].GetType() : typeof(PlayerBase);
+                neutral = (PlayerBase)Activator.CreateInstance(kind, "Világegyetem", new Vector3D(1, 1, 1), false, false, false, -1, id);
                 players.Add(neutral);
                 neutral.setEngine(this);
             }
