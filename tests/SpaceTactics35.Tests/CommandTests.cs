@@ -16,26 +16,49 @@ namespace SpaceTactics35.Tests
         {
             WindowTests.onWindow(delegate(St35Window w)
             {
-                w.sendCommand("/addplayer Bob robot 1 0 0 255");
-                w.sendCommand("/addplayer Bob human 1 0 zold 255");
-                w.sendCommand("/addplayer Bob human 1 0 0 256");
-                w.sendCommand("/addplayer Bob human egy 0 0 255");
-                w.sendCommand("/addplayer Bob human");
-                string text = WindowTests.console(w);
-                Assert.Contains("human, computer, network, abandoned", text);
-                Assert.Contains("A zöld színösszetevőnek számnak kell lennie.", text);
-                Assert.Contains("A kék összetevőnek 0-255 tartományban kell lennie.", text);
-                Assert.Contains("A játékos csapatának egész számnak kell lennie.", text);
-                Assert.Contains("Pl.: /addplayer Zoltan human 1 0 0 255", text);
+                string[,] errors =
+                {
+                    { "robot 1 0 0 255", "human, computer, network, abandoned" },
+                    { "human 1 p 0 255", "A piros színösszetevőnek számnak kell lennie." },
+                    { "human 1 0 zold 255", "A zöld színösszetevőnek számnak kell lennie." },
+                    { "human 1 0 0 k", "A kék színösszetevőnek számnak kell lennie." },
+                    { "human 1 -1 0 255", "A piros összetevőnek 0-255 tartományban kell lennie." },
+                    { "human 1 0 300 255", "A zöld összetevőnek 0-255 tartományban kell lennie." },
+                    { "human 1 0 0 256", "A kék összetevőnek 0-255 tartományban kell lennie." },
+                    { "human egy 0 0 255", "A játékos csapatának egész számnak kell lennie." },
+                    { "human", "Pl.: /addplayer Zoltan human 1 0 0 255" }
+                };
+                for (int i = 0; i < errors.GetLength(0); i++)
+                {
+                    w.sendCommand("/addplayer Bob " + errors[i, 0]);
+                    Assert.Contains(errors[i, 1], WindowTests.console(w));
+                }
                 Assert.Empty(w.engine.players);
 
                 w.sendCommand("/addplayer Bob human 1 0 0 255");
-                w.sendCommand("/addplayer Gep abandoned 2 255 0 0");
-                Assert.Equal(2, w.engine.players.Count);
-                UnitBase centre = w.engine.players[1].getUnits()[0];
+                w.sendCommand("/addplayer Gep computer 2 255 0 0");
+                w.sendCommand("/addplayer Net network 3 0 255 0");
+                w.sendCommand("/addplayer Senki abandoned 4 255 255 0");
+                Assert.Equal(4, w.engine.players.Count);
+                UnitBase centre = w.engine.players[3].getUnits()[0];
                 Assert.IsType<U2ColonyCenter>(centre);
                 Assert.Equal(((Vector3D)centre.getPosition()).x, w.getCenter().x);
                 Assert.True(w.engine.players[0].getHumanControlled());
+                Assert.True(w.engine.players[1].getComputerControlled());
+                Assert.True(w.engine.players[2].getNetwork());
+                Assert.False(w.engine.players[3].getHumanControlled() || w.engine.players[3].getComputerControlled() || w.engine.players[3].getNetwork());
+
+                int bob = w.engine.players[0].getId(), gep = w.engine.players[1].getId();
+                w.sendCommand("/ai_plan " + bob + " SpaceTactics35.U2FastShip 2");
+                Assert.Contains("Terv: 2 db", WindowTests.console(w));
+                w.sendCommand("/ai_plan " + bob + " SpaceTactics35.Nincs 2");
+                Assert.Contains("A megadott egységtípus nem létezik.", WindowTests.console(w));
+                w.sendCommand("/ai_plan 9999 SpaceTactics35.U2FastShip 2");
+                Assert.Contains("A megadott id-del nincs játékos.", WindowTests.console(w));
+                w.sendCommand("/ai_stats " + gep);
+                Assert.Contains("Gep (gépi játékos)", WindowTests.console(w));
+                w.sendCommand("/ai_dumptechtree " + bob);
+                Assert.Contains("|  Gyűjtőhajó", WindowTests.console(w));
             });
         }
 
