@@ -181,7 +181,8 @@ namespace Sytavia.CSpaceEngine
             }
             Fixed score = resources.total();
             foreach (UnitBase u in units)
-                score += new Warehouse(u.getCost()).total();
+                foreach (Fixed c in u.getCost())
+                    score += c;
             return score;
         }
 
