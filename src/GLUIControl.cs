@@ -31,10 +31,9 @@ namespace SpaceTactics35
         protected double width; // with and height of this control
         protected double height;
         /// <summary>
-        /// Never set in this class, so isPressed always reports false; subclasses keep their own
-        /// pressed flag.
+        /// Set and cleared by the subclasses' mouse handlers, read by isPressed.
         /// </summary>
-        private bool pressed; // flag if user pressed the mouse button while it's over the button
+        protected bool pressed; // flag if user pressed the mouse button while it's over the button
         private bool mouseIn; // flag if the mouse is inside of this control
 
         protected GLUIControl(double x1, double y1, double width, double height)
@@ -133,11 +132,6 @@ namespace SpaceTactics35
 
         protected Object clickArgs;
         protected Object dragArgs;
-
-        /// <summary>
-        /// Hides the base field of the same name; the link's press state lives only here.
-        /// </summary>
-        protected bool pressed = false; // user pressed while inside this control
 
         public GLUILinkText(double left, double top, double width, double height, String str, TextureFont tf)
             : base(left, top, width, height)

@@ -357,6 +357,9 @@ namespace SpaceTactics35
                     settingsForm.Show();
                     settingsForm.BringToFront();
                 }
+                // The shown window takes the key-up, so OnKeyUp would not clear the flags.
+                if (e.KeyCode == Keys.C || e.KeyCode == Keys.P || e.KeyCode == Keys.S)
+                    controlPressed = shiftPressed = false;
             }
 
             if (numberMapping.ContainsKey(e.KeyCode))
@@ -1220,8 +1223,9 @@ Használat: /CONNECT <hosztnév> <port>
                         St35Client.ClientStruct cs = new St35Client.ClientStruct();
                         cs.gc = w.gameConsole;
                         cs.gameWindow = w;
-                        // w.client is replaced before connect is tried and is not reset if it
-                        // throws; engine.setClient runs only after a successful connect.
+                        // w.client goes back to the previous one if connect throws;
+                        // engine.setClient runs only after a successful connect.
+                        RTSClient previous = w.client;
                         w.client = new St35Client(cs, w.engine, w.nick, gameVersion);
 
                         try
@@ -1230,6 +1234,7 @@ Használat: /CONNECT <hosztnév> <port>
                         }
                         catch (Exception e)
                         {
+                            w.client = previous;
                             w.gameConsole.putString(String.Format("A művelet közben híba történt: {0}\r\nRészletek:\r\n{1}", e.Message, e.ToString()));
                             return;
                         }

@@ -13,7 +13,7 @@ namespace SpaceTactics35.Tests
 {
     public class NetworkTests
     {
-        private static int freePort()
+        internal static int freePort()
         {
             TcpListener l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
@@ -164,8 +164,11 @@ namespace SpaceTactics35.Tests
             ss.console = new GameConsole(null);
             St35Server server = new St35Server(ss, 35);
             RTSEngine host = new RTSEngine(server, null, (Fixed)10000L);
+            int first = freePort();
+            server.startListening(first);
             int port = freePort();
             server.startListening(port);
+            Assert.ThrowsAny<SocketException>(() => new TcpClient("127.0.0.1", first));
             client.connect("127.0.0.1", port, 34);
             guest.setClient(client);
             Assert.True(step(() => console.getLastLines(5).Contains("A host verziója:35,a te verziód: 34"), host, guest));

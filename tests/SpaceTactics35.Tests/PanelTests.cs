@@ -11,12 +11,17 @@ namespace SpaceTactics35.Tests
     /// </summary>
     public class PanelTests
     {
-        private static void click(List<GLUIControl> controls, double x, double y)
+        /// <summary>
+        /// A press held while the panel's update comes round, as a click of a user is.
+        /// </summary>
+        private static void click(Player p, UpdateGUIStruct ugs, double x, double y)
         {
+            List<GLUIControl> controls = ugs.controls;
             MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
             foreach (GLUIControl c in controls.ToArray())
                 if (c.transmitMouseDown(x, y, e))
                     break;
+            p.updateGUI(ugs);
             foreach (GLUIControl c in controls.ToArray())
                 if (c.transmitMouseUp(x, y, e))
                     break;
@@ -39,27 +44,27 @@ namespace SpaceTactics35.Tests
             w.run(3);
             a.updateGUI(ugs);
             // The first train button of a single unit: below its stats, after the minimap link.
-            click(ugs.controls, -0.8, -0.3);
+            click(a, ugs, -0.8, -0.3);
             w.run(3);
             Assert.IsType<U2Gatherer>(centre.getTrainableBeingTrained());
             Assert.Equal(950, (double)a.getResources().getResource(1));
             a.updateGUI(ugs);
             // The item in training heads the queue column; clicking cancels and refunds it.
-            click(ugs.controls, 0.6, -0.83);
+            click(a, ugs, 0.6, -0.83);
             w.run(3);
             Assert.Null(centre.getTrainableBeingTrained());
             Assert.Equal(1000, (double)a.getResources().getResource(1));
 
             w.order(400, 0, 400, 0);
             a.updateGUI(ugs);
-            click(ugs.controls, -0.8, -0.3);
+            click(a, ugs, -0.8, -0.3);
             Assert.IsType<U2DepositPlace>(ugs.ghost.content);
             Assert.Same(a, ugs.ghost.content.getOwner());
 
             w.engine.selectUnits(new Vector3D(-300, -300, 0), new Vector3D(600, 300, 0), TestWorld.replace);
             a.updateGUI(ugs);
             // Mixed types: one button per type, the centre's first.
-            click(ugs.controls, -0.8, -0.84);
+            click(a, ugs, -0.8, -0.84);
             Assert.Equal(new[] { centre }, a.getSelectedUnits());
             w.engine.selectUnits(new Vector3D(300, -300, 0), new Vector3D(600, 300, 0), TestWorld.replace);
             a.updateGUI(ugs);

@@ -96,11 +96,13 @@ namespace SpaceTactics35.Tests
             w.sendCommand("/version");
             w.sendCommand("/getlatency");
             w.sendCommand("/seed 1");
+            w.sendCommand("/connect 127.0.0.1 " + NetworkTests.freePort());
             w.sendCommand("szia mindenki");
             string text = console(w);
             Assert.Contains("Játék verzió: 35", text);
             Assert.Contains("A latency most 2 frame", text);
             Assert.Contains("A véletlenszámgenerátornak két alapszáma van.", text);
+            Assert.Contains("A művelet közben híba történt", text);
             Assert.Contains("<Játékos>:szia mindenki", text);
         }
 
@@ -125,8 +127,8 @@ namespace SpaceTactics35.Tests
                 {
                     Form f = (Form)field(w, forms[i]);
                     f.Hide();
+                    // The shown window takes the key-up, so none comes back here.
                     call(w, "OnKeyDown", new KeyEventArgs(keys[i]));
-                    call(w, "OnKeyUp", new KeyEventArgs(Keys.None));
                     Assert.True(f.Visible, forms[i]);
                     f.Close();
                     Assert.False(f.Visible || f.IsDisposed, forms[i]);

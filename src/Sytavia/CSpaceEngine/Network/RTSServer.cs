@@ -55,6 +55,8 @@ namespace Sytavia.CSpaceEngine
         {
             TcpListener l = new TcpListener(IPAddress.Any, port);
             l.Start();
+            if (listener != null)
+                listener.Stop();
             listener = l;
             Thread acceptor = new Thread(delegate() { accept(l); });
             acceptor.IsBackground = true;
