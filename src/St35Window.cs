@@ -430,7 +430,8 @@ namespace SpaceTactics35
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
-            if (e.Button==MouseButtons.Left)
+            // Only a second press that began a box selection; one on a panel control is a click.
+            if (e.Button==MouseButtons.Left && selecting)
             {
                 doubleClicked = true;
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 using Sytavia.CSpaceEngine;
 using Sytavia.MathStuff;
@@ -74,6 +75,26 @@ namespace SpaceTactics35.Tests
                 if (c.transmitMouseDown(-0.8, -0.84, right) && c.transmitMouseUp(-0.8, -0.84, right))
                     break;
             Assert.DoesNotContain(g1, a.getSelectedUnits());
+        }
+
+        [Fact]
+        public void aDoubleClickOnATrainButtonTrainsTwice()
+        {
+            WindowTests.onWindow(delegate(St35Window w)
+            {
+                w.sendCommand("/addplayer Bob human 1 0 0 255");
+                PlayerBase bob = w.engine.players[0];
+                w.engine.selectUnits(w.getCenter(), w.getCenter(), TestWorld.replace);
+                WindowTests.pump(600);
+                // The first train button, at (-0.8, -0.3) of the panel.
+                int x = w.ClientSize.Width / 10, y = w.ClientSize.Height * 35 / 100;
+                string[] events = { "OnMouseDown", "OnMouseUp", "OnMouseDown", "OnMouseDoubleClick", "OnMouseUp" };
+                foreach (string name in events)
+                    typeof(St35Window).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(w, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+                WindowTests.pump(300);
+                Assert.Equal(1000 - 2 * 50, (double)bob.getResources().getResource(1));
+            });
         }
     }
 }
