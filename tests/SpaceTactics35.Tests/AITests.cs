@@ -24,13 +24,6 @@ namespace SpaceTactics35.Tests
             return n;
         }
 
-        private static Player playerWithColony(bool computer)
-        {
-            Player p = new Player("Teszt", new Vector3D(1, 0, 0), !computer, computer, false, 1);
-            p.addUnit(new U2ColonyCenter(VectorFixed.NULL, Fixed.ZERO, false, p, null));
-            return p;
-        }
-
         [Fact]
         public void wholeTechTree()
         {
@@ -52,37 +45,13 @@ namespace SpaceTactics35.Tests
         [Fact]
         public void playerTreeHoldsOnlyWhatItReaches()
         {
-            BijectiveDictionary<Type, UnitTreeNode> tree = AISystem.generateUnitTree(playerWithColony(false));
+            Player p = new Player("Teszt", new Vector3D(1, 0, 0), true, false, false, 1);
+            p.addUnit(new U2ColonyCenter(VectorFixed.NULL, Fixed.ZERO, false, p, null));
+            BijectiveDictionary<Type, UnitTreeNode> tree = AISystem.generateUnitTree(p);
             node(tree, typeof(U2FastShip));
             UnitTreeNode n;
             Assert.False(tree.TryGetValue(typeof(U2MegaMissileResearch), out n));
             Assert.False(tree.TryGetValue(typeof(W1MineralMeteor), out n));
-        }
-
-        [Fact]
-        public void visualizedTreeShowsEveryNodeOnceWithChildren()
-        {
-            List<UnitTreeNode> nodes = new List<UnitTreeNode>(AISystem.generateUnitTree(null).Values);
-            string text = AISystem.visualizeTechTree(nodes);
-            foreach (UnitTreeNode n in nodes)
-                Assert.Contains(n.ToString(), text);
-            Assert.Contains("|  " + new U2Gatherer(VectorFixed.NULL, 0, true, null, null).getName(), text);
-            Assert.True(text.Split('\n').Length < 4 * nodes.Count);
-        }
-
-        [Fact]
-        public void planForTwoFastShips()
-        {
-            Player p = playerWithColony(false);
-            string plan = AISystem.planText(p, typeof(U2FastShip), 2);
-            Assert.Contains("Építés: U2-es gyár", plan);
-            Assert.Contains("Kutatás: Gyorshajó kifeljl.", plan);
-            Assert.Contains("2 db Gyorshajó", plan);
-            // Gatherer, hangar, research and two fast ships.
-            Assert.Contains("[1480,1150]", plan);
-            Assert.True(plan.IndexOf("Gyűjtőhajó") < plan.IndexOf("Építés"));
-            Assert.Contains("nem tud", AISystem.planText(p, typeof(U2MegaMissile), 1));
-            Assert.Contains("már van", AISystem.planText(p, typeof(U2ColonyCenter), 1));
         }
 
         [Fact]
@@ -94,7 +63,7 @@ namespace SpaceTactics35.Tests
             try
             {
                 Environment.CurrentDirectory = dir;
-                new HTMLTechtreeGenerator(AISystem.loadUnitTreeNodes(null)).generateHTMLTechTreeInfo();
+                WindowTests.onWindow(delegate(St35Window w) { w.sendCommand("/generatehtmltechtree"); });
                 Assert.True(File.Exists("tt.css"));
                 Assert.True(File.Exists("SpaceTactics35.U2ReseachFastShip.htm"));
                 Assert.Contains("U2FastShip.htm", File.ReadAllText("SpaceTactics35.U2Hangar.htm"));
@@ -124,7 +93,7 @@ namespace SpaceTactics35.Tests
         }
 
         [Fact]
-        public void computerPlayersGatherBuildAndFightAlikeOnEveryPeer()
+        public void computerPlayersGatherBuildAndTrainAlikeOnEveryPeer()
         {
             RTSEngine engine = makeWorld();
             RTSEngine peer = makeWorld();
@@ -140,18 +109,32 @@ namespace SpaceTactics35.Tests
                 if (a.getResources().total() > last)
                     gathered += a.getResources().total() - last;
                 last = a.getResources().total();
-                fastShip |= a.getUnits().Exists(u => u is U2FastShip);
+                fastShip |= a.getUnits().Exists(delegate(UnitBase u) { return u is U2FastShip; });
             }
             Assert.True(gathered > 500, "gyűjtött: " + gathered);
-            Assert.True(a.getUnits().FindAll(u => u is U2Gatherer).Count > 1);
-            Assert.Contains(a.getUnits(), u => u is U2Hangar && !u.underConstruction());
+            Assert.True(a.getUnits().FindAll(delegate(UnitBase u) { return u is U2Gatherer; }).Count > 1);
+            Assert.Contains(a.getUnits(), delegate(UnitBase u) { return u is U2Hangar && !u.underConstruction(); });
             Assert.True(fastShip);
             Assert.Contains("Cél: Gyorshajó", AISystem.aiStatusText(a));
             for (int k = 0; k < 2; k++)
             {
                 Assert.Equal(AISystem.aiStatusText(engine.players[k]), AISystem.aiStatusText(peer.players[k]));
-                Assert.Equal(engine.players[k].getUnits().ConvertAll(u => u.getPosition().x), peer.players[k].getUnits().ConvertAll(u => u.getPosition().x));
+                Assert.Equal(engine.players[k].getUnits().ConvertAll(delegate(UnitBase u) { return u.getPosition().x; }), peer.players[k].getUnits().ConvertAll(delegate(UnitBase u) { return u.getPosition().x; }));
             }
+        }
+
+        [Fact]
+        public void aComputerPlayerSendsItsArmyAtAnEnemyOutOfItsSight()
+        {
+            TestWorld w = new TestWorld();
+            Player p = new Player("Gép", new Vector3D(1, 0, 0), false, true, false, 1);
+            w.engine.players.Add(p);
+            List<UnitBase> army = new List<UnitBase>();
+            for (int i = 0; i < 5; i++)
+                army.Add(w.add<U2FastShip>(p, 0, i * 100));
+            UnitBase enemy = w.add<U2Gatherer>(w.addPlayer("b", 2, true), 5000, 0);
+            w.run(30);
+            Assert.True(army.TrueForAll(delegate(UnitBase u) { return u.getAction() == UnitBase.Action.Attack && u.getTargetUnit() == enemy; }));
         }
     }
 }

@@ -14,8 +14,7 @@ namespace SpaceTactics35.Tests
             Assert.Equal(100 * System.Math.Pow(0.97, 10), (double)scout.damageFrom(100, UnitBase.DamageType.FUSION), 1);
             Assert.Equal(100 * System.Math.Pow(0.97, 40), (double)scout.damageFrom(100, UnitBase.DamageType.OPTICAL), 1);
             Assert.Equal(100 / System.Math.Pow(0.97, 10), (double)scout.damageFrom(100, UnitBase.DamageType.ELECTRIC), 1);
-            Assert.Equal(100, (double)scout.damageFrom(100, UnitBase.DamageType.homing));
-            Assert.Equal(100, (double)scout.damageFrom(100, UnitBase.DamageType.standard));
+            Assert.Equal(100, (double)scout.damageFrom(100, UnitBase.DamageType.NORMAL));
         }
 
         [Fact]
@@ -33,7 +32,7 @@ namespace SpaceTactics35.Tests
             Assert.DoesNotContain(scout, b.getUnits());
             Assert.True(b.isDefated(false));
             Assert.False(a.isDefated(false));
-            Assert.Contains(w.sprites, s => s is ExplosionSprite);
+            Assert.Contains(w.sprites, delegate(Sprite s) { return s is ExplosionSprite; });
             Assert.Equal(UnitBase.Action.NONE, ship.getAction());
             Assert.Single(a.getUnits());
         }
@@ -51,7 +50,7 @@ namespace SpaceTactics35.Tests
             Assert.Equal(UnitBase.Action.Attack, ship.getAction());
             Assert.Single(a.getUnits());
             w.run(25);
-            Assert.Single(a.getUnits(), u => u is U2SimpleMissile);
+            Assert.Single(a.getUnits(), delegate(UnitBase u) { return u is U2SimpleMissile; });
             Assert.True(Fixed.abs(ship.getAngle()) < (Fixed)0.1);
         }
 
@@ -65,7 +64,7 @@ namespace SpaceTactics35.Tests
             Assert.Contains(missile, a.getUnits());
             w.run(1);
             Assert.DoesNotContain(missile, a.getUnits());
-            Assert.Contains(w.sprites, s => s is ExplosionSprite);
+            Assert.Contains(w.sprites, delegate(Sprite s) { return s is ExplosionSprite; });
         }
 
         [Fact]

@@ -51,6 +51,10 @@ namespace SpaceTactics35.Tests
                 int bob = w.engine.players[0].getId(), gep = w.engine.players[1].getId();
                 w.sendCommand("/ai_plan " + bob + " SpaceTactics35.U2FastShip 2");
                 Assert.Contains("Terv: 2 db", WindowTests.console(w));
+                w.sendCommand("/ai_plan " + bob + " SpaceTactics35.U2MegaMissile 1");
+                Assert.Contains("nem tud", WindowTests.console(w));
+                w.sendCommand("/ai_plan " + bob + " SpaceTactics35.U2ColonyCenter 1");
+                Assert.Contains("már van", WindowTests.console(w));
                 w.sendCommand("/ai_plan " + bob + " SpaceTactics35.Nincs 2");
                 Assert.Contains("A megadott egységtípus nem létezik.", WindowTests.console(w));
                 w.sendCommand("/ai_plan 9999 SpaceTactics35.U2FastShip 2");
@@ -74,6 +78,10 @@ namespace SpaceTactics35.Tests
                 Assert.Equal(3000, (double)w.getMapSize());
                 Assert.Equal(((Vector3D)w.engine.players[0].getUnits()[0].getPosition()).y, w.getCenter().y);
                 Assert.Equal(12, w.engine.players[2].getUnits().Count);
+                // Two players: their colonies mirror each other through the centre.
+                Vector3D bob = w.engine.players[0].getUnits()[0].getPosition(), gep = w.engine.players[1].getUnits()[0].getPosition();
+                Assert.Equal(-bob.x, gep.x, 1);
+                Assert.Equal(-bob.y, gep.y, 1);
                 w.sendCommand("/seed 1 2");
                 w.sendCommand("/generatesimmetric 3 1");
                 Assert.Equal(first, world(w));

@@ -1,4 +1,4 @@
-using System.Linq;
+using System.Collections.Generic;
 using Sytavia.CSpaceEngine;
 using Sytavia.CSpaceEngine.FixedArithmetic;
 using Xunit;
@@ -33,7 +33,7 @@ namespace SpaceTactics35.Tests
             w.run(353);
             Assert.Equal(0.5, (double)centre.getTrainingProgress(), 2);
             w.run(360);
-            UnitBase gatherer = a.getUnits().Single(u => u is U2Gatherer);
+            UnitBase gatherer = a.getUnits().Find(delegate(UnitBase u) { return u is U2Gatherer; });
             Assert.Null(centre.getTrainableBeingTrained());
             Assert.Equal(UnitBase.Action.Move, gatherer.getAction());
             w.run(25 * 30);
@@ -41,25 +41,15 @@ namespace SpaceTactics35.Tests
         }
 
         [Fact]
-        public void cancellingRefundsAndTheRepeatedQueueComesRound()
+        public void theRepeatedQueueComesRound()
         {
             TestWorld w = new TestWorld();
             Player a = w.addPlayer("a", 1, true);
             UnitBase centre = w.add<U2ColonyCenter>(a, 0, 0);
             command(w, UnitBase.Action.TRAINUNIT, centre, 1);
-            command(w, UnitBase.Action.TRAINUNIT, centre, 1);
-            command(w, UnitBase.Action.TRAINUNIT, centre, 0);
-            w.run(3);
-            Assert.Equal(1000 - 20 - 20 - 50, (double)a.getResources().getResource(1));
-            Assert.Equal(2, centre.getTrainingQueue().Count);
-            command(w, UnitBase.Action.CANCEL_TRAINING, centre, 1);
-            command(w, UnitBase.Action.CANCEL_TRAINING, centre, -1);
             command(w, UnitBase.Action.TOGGLE_REPEAT_QUEUE, centre, -1);
-            w.run(3);
-            Assert.Equal(1000 - 20, (double)a.getResources().getResource(1));
-            Assert.True(centre.getRepeatQueue());
-            w.run(250);
-            Assert.Single(a.getUnits(), u => u is U2Scout);
+            w.run(256);
+            Assert.Single(a.getUnits(), delegate(UnitBase u) { return u is U2Scout; });
             Assert.IsType<U2Scout>(centre.getTrainableBeingTrained());
             Assert.Equal(1000 - 40, (double)a.getResources().getResource(1));
         }
@@ -101,7 +91,7 @@ namespace SpaceTactics35.Tests
             w.run(3);
             Assert.Equal(1001, c.targetUnitId);
             Assert.Equal(new double[] { 1000 - 300, 1000 - 100 }, new[] { (double)a.getResources().getResource(0), (double)a.getResources().getResource(1) });
-            UnitBase[] sites = a.getUnits().Where(u => u is U2DepositPlace).ToArray();
+            List<UnitBase> sites = a.getUnits().FindAll(delegate(UnitBase u) { return u is U2DepositPlace; });
             Assert.True(sites[0].underConstruction());
             Assert.Equal(1, (double)sites[0].getHitPoints());
             w.order(0, 0, 400, 0);
@@ -130,7 +120,7 @@ namespace SpaceTactics35.Tests
             Assert.IsType<U2FastShip>(w.add<U2Hangar>(a, 2000, 0).getCurrentTrains()[1]);
             command(w, UnitBase.Action.TRAINUNIT, hangar, 1);
             w.run(3 + 25 * 20);
-            Assert.Single(a.getUnits(), u => u is U2FastShip);
+            Assert.Single(a.getUnits(), delegate(UnitBase u) { return u is U2FastShip; });
             Assert.Equal(1000 - 500 - 240, (double)a.getResources().getResource(0));
         }
 

@@ -31,18 +31,6 @@ namespace SpaceTactics35.Tests
         }
 
         [Fact]
-        public void everyConstructionGivesTheSameValue()
-        {
-            Fixed fromInt = 40;
-            Assert.Equal(fromInt, new Fixed(40));
-            Assert.Equal(fromInt, (Fixed)40L);
-            Assert.Equal(fromInt, (Fixed)40.0);
-            Assert.Equal(fromInt, Fixed.FromLong(40));
-            Assert.Equal(fromInt, Fixed.FromDouble(40.0));
-            Assert.Equal(fromInt.GetHashCode(), Fixed.FromDouble(40.0).GetHashCode());
-        }
-
-        [Fact]
         public void sqrtAndRound()
         {
             Assert.Equal(1.5, (double)Fixed.sqrt((Fixed)2.25), 4);

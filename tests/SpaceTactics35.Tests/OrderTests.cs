@@ -7,8 +7,8 @@ namespace SpaceTactics35.Tests
 {
     public class OrderTests
     {
-        private static readonly PlayerBase.SelectFunc add = (src, dst) => dst ? true : src;
-        private static readonly PlayerBase.SelectFunc remove = (src, dst) => dst && !src;
+        private static readonly PlayerBase.SelectFunc add = delegate(bool src, bool dst) { return dst ? true : src; };
+        private static readonly PlayerBase.SelectFunc remove = delegate(bool src, bool dst) { return dst && !src; };
 
         [Fact]
         public void boxSelectionModesAndGroups()

@@ -17,7 +17,7 @@ namespace SpaceTactics35.Tests
         public RTSEngine engine = new RTSEngine(null, null, 3000);
         public List<Sprite> sprites = new List<Sprite>();
 
-        public static readonly PlayerBase.SelectFunc replace = (src, dst) => src;
+        public static readonly PlayerBase.SelectFunc replace = delegate(bool src, bool dst) { return src; };
 
         public TestWorld()
         {

@@ -89,7 +89,7 @@ namespace SpaceTactics35.Tests
             byte[] pixels = new byte[width * height * 3];
             glReadBuffer(GL_BACK);
             glReadPixels(0, 0, width, height, GL_RGB, GL_UNSIGNED_BYTE, pixels);
-            Assert.Contains(pixels, b => b > 100);
+            Assert.Contains(pixels, delegate(byte b) { return b > 100; });
 
             w.sendCommand("/help");
             Assert.Contains("ADDPLAYER : ", console(w));
