@@ -10,14 +10,14 @@ namespace SpaceTactics35
 {
     /// <summary>
     /// Self-steering fusion projectile of the colony centre and the fusion ship; the laser bolt and
-    /// the plasma globes change only its damage type, looks, sound and name.
+    /// the plasma globe change only its damage type, looks, sound and name, the big plasma globe
+    /// also its size, acceleration, turn speed and damage.
     /// </summary>
-    class U2FusionMissile : Unit
+    class U2FusionMissile : U2MissileBase
     {
         static Texture texture = null;
         static OpenALAdvBuffer launch = null;
         static OpenALAdvBuffer exploding = null;
-        static Fixed[] cst = { 0, 0 };
 
         public U2FusionMissile(VectorFixed pos, Fixed a, bool fb, Player o, List<Sprite> sprites)
             : base(pos, a, fb, o, sprites)
@@ -34,16 +34,6 @@ namespace SpaceTactics35
             return false;
         }
 
-        public override Fixed getProjectileSpeed()
-        {
-            return 0;
-        }
-
-        public override Fixed getLineOfSight()
-        {
-            return 0;
-        }
-
         public override Fixed getDamage()
         {
             return 25;
@@ -54,89 +44,9 @@ namespace SpaceTactics35
             return 25;
         }
 
-        public override Fixed getMaxHitPoints()
-        {
-            return 5;
-        }
-
         public override Fixed getAcceleration()
         {
             return 500;
-        }
-
-        public override UnitBase getWeapon()
-        {
-            return null;
-        }
-
-        public override Fixed getCooldownTime()
-        {
-            return 1;
-        }
-
-        public override bool isDepositPlace()
-        {
-            return false;
-        }
-
-        public override bool isInternalBuilt()
-        {
-            return true;
-        }
-
-        public override bool isSelfDestructive()
-        {
-            return true;
-        }
-
-        public override bool canHarvest()
-        {
-            return false;
-        }
-
-        public override bool canBuild()
-        {
-            return false;
-        }
-
-        public override bool canAttack()
-        {
-            return true;
-        }
-
-        public override Fixed getFusionArmor()
-        {
-            return 0;
-        }
-
-        public override Fixed getOpticalArmor()
-        {
-            return 0;
-        }
-
-        public override Fixed getElectricArmor()
-        {
-            return 0;
-        }
-
-        public override Fixed getNormalArmor()
-        {
-            return 0;
-        }
-
-        public override Warehouse getStartingContent()
-        {
-            return new Warehouse();
-        }
-
-        public override Fixed[] getCost()
-        {
-            return cst;
-        }
-
-        public override bool isHarvestable()
-        {
-            return false;
         }
 
         public override Fixed getTurnSpeed()
@@ -155,21 +65,6 @@ namespace SpaceTactics35
             return launch;
         }
 
-        protected override List<ITrainable> getTrains()
-        {
-            return null;
-        }
-
-        public override Fixed getWorkRate()
-        {
-            return 1;
-        }
-
-        public override Fixed getCapacity()
-        {
-            return 0;
-        }
-
         public override Fixed getRange()
         {
             return 1;
@@ -181,19 +76,9 @@ namespace SpaceTactics35
             return texture;
         }
 
-        public override Fixed getTrainingTime()
-        {
-            return 1;
-        }
-
         public override UnitBase.DamageType getDamageType()
         {
             return DamageType.FUSION;
-        }
-
-        public override bool doesAimNeeded()
-        {
-            return false;
         }
 
         /// <summary>
