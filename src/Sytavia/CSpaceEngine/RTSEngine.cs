@@ -124,7 +124,7 @@ namespace Sytavia.CSpaceEngine
         /// </summary>
         internal UnitBase findEnemyInSight(UnitBase u)
         {
-            Fixed sight = u.lineOfSight();
+            Fixed sight = u.getLineOfSight();
             UnitBase enemy = findNearest(u, o => !o.projectile && o.isAutoAttackable() && u.getOwner().isEnemyOf(o.getOwner()));
             if (enemy == null)
                 return null;
@@ -370,11 +370,11 @@ namespace Sytavia.CSpaceEngine
                 {
                     if (u.attacks() && p.isEnemyOf(clicked.getOwner()))
                         a = UnitBase.Action.Attack;
-                    else if (u.harvests() && clicked.harvestable())
+                    else if (u.canHarvest() && clicked.isHarvestable())
                         a = UnitBase.Action.Load;
-                    else if (u.builds() && clicked.getOwner() == p && clicked.underConstruction())
+                    else if (u.canBuild() && clicked.getOwner() == p && clicked.underConstruction())
                         a = UnitBase.Action.Build;
-                    else if (u.builds() && clicked.getOwner() == p && clicked.getHitPoints() < clicked.getMaxHitPoints())
+                    else if (u.canBuild() && clicked.getOwner() == p && clicked.getHitPoints() < clicked.getMaxHitPoints())
                         a = UnitBase.Action.Repair;
                 }
                 if (!orders.ContainsKey(a))
@@ -490,7 +490,7 @@ namespace Sytavia.CSpaceEngine
             foreach (UnitBase own in p.getUnits())
             {
                 Vector3D d = (Vector3D)own.getPosition() - at;
-                double sight = (double)own.lineOfSight();
+                double sight = (double)own.getLineOfSight();
                 if (d.x * d.x + d.y * d.y <= sight * sight)
                     return true;
             }

@@ -77,10 +77,6 @@ namespace Sytavia.CSpaceEngine
         protected ITrainable training;
         protected object userData;
 
-        /// <summary>
-        /// Bonuses and modifications of the upgrades this unit got that have no field of their own.
-        /// </summary>
-        private Upgrade bonus = new Upgrade();
         private List<ITrainable> currentTrains;
         private List<ITrainable> trainingQueue = new List<ITrainable>();
         private int trainingTicks;
@@ -177,13 +173,12 @@ namespace Sytavia.CSpaceEngine
         public abstract void onDeath();
 
         /// <summary>
-        /// A copy with its own content, trains list, queue and bonuses.
+        /// A copy with its own content, trains list and queue.
         /// </summary>
         public virtual object Clone()
         {
             UnitBase u = (UnitBase)MemberwiseClone();
             u.content = new Warehouse(content.amounts);
-            u.bonus = bonus.copy();
             if (currentTrains != null)
                 u.currentTrains = new List<ITrainable>(currentTrains);
             u.trainingQueue = new List<ITrainable>(trainingQueue);
@@ -342,116 +337,35 @@ namespace Sytavia.CSpaceEngine
             return targetUnit;
         }
 
-        internal Fixed acceleration()
-        {
-            return getAcceleration() + bonus.accelerationBonus;
-        }
-
-        internal Fixed turnSpeed()
-        {
-            return getTurnSpeed() + bonus.turnSpeedBonus;
-        }
-
-        internal Fixed range()
-        {
-            return getRange() + bonus.rangeBonus;
-        }
-
-        internal Fixed lineOfSight()
-        {
-            return getLineOfSight() + bonus.lineOfSightBonus;
-        }
-
-        internal Fixed cooldownTime()
-        {
-            return getCooldownTime() + bonus.cooldownBonus;
-        }
-
-        internal Fixed projectileSpeed()
-        {
-            return getProjectileSpeed() + bonus.projectileSpeedBonus;
-        }
-
-        internal Fixed workRate()
-        {
-            return getWorkRate() + bonus.workRateBonus;
-        }
-
-        internal Fixed capacity()
-        {
-            return getCapacity() + bonus.capacityBonus;
-        }
-
-        internal Fixed lifetime()
-        {
-            return getLifetime() + bonus.lifeTimeModification;
-        }
-
-        internal DamageType damageType()
-        {
-            return bonus.damageTypeModification ?? getDamageType();
-        }
-
         internal bool attacks()
         {
-            return (bonus.canAttack ?? canAttack()) && (weapon != null || selfDestructive);
-        }
-
-        internal bool builds()
-        {
-            return bonus.canBuild ?? canBuild();
-        }
-
-        internal bool harvests()
-        {
-            return bonus.canHarvest ?? canHarvest();
+            return canAttack() && (weapon != null || selfDestructive);
         }
 
         internal bool depositPlace()
         {
-            return (bonus.madeDepositPlace ?? isDepositPlace()) && !beingConstructed;
-        }
-
-        internal bool harvestable()
-        {
-            return bonus.madeHarvestable ?? isHarvestable();
-        }
-
-        internal bool aimNeeded()
-        {
-            return bonus.aimNeededModification ?? doesAimNeeded();
+            return isDepositPlace() && !beingConstructed;
         }
 
         /// <summary>
-        /// Puts the upgrade's bonuses and modifications on this unit and runs its upgraders.
+        /// Puts the armour and damage bonuses, weapon and new trainables of the upgrade on this
+        /// unit and runs its upgraders.
         /// </summary>
         public void applyUpgrade(Upgrade up)
         {
-            size += up.sizeBonus;
-            maxHitPoints += up.hpBonus;
-            hitPoints += up.hpBonus;
             opticalArmor += up.opticalArmorBonus;
             fusionArmor += up.fusionArmorBonus;
-            electricArmor += up.electricArmorBonus;
-            normalArmor += up.normalArmorBonus;
             damage += up.damageBonus;
             if (up.weaponReplace != null)
                 weapon = up.weaponReplace;
-            selfDestructive = up.madeSelfDestructive ?? selfDestructive;
-            unitName = up.newName ?? unitName;
-            bonus.add(up);
-            if (up.newStuff != null || up.removedStuff != null)
+            if (up.newStuff != null)
             {
                 getCurrentTrains();
                 if (currentTrains == null)
                     currentTrains = new List<ITrainable>();
-                if (up.removedStuff != null)
-                    foreach (ITrainable t in up.removedStuff)
-                        currentTrains.RemoveAll(c => c.GetType() == t.GetType());
-                if (up.newStuff != null)
-                    foreach (ITrainable t in up.newStuff)
-                        if (!currentTrains.Exists(c => c.GetType() == t.GetType()))
-                            currentTrains.Add(t);
+                foreach (ITrainable t in up.newStuff)
+                    if (!currentTrains.Exists(c => c.GetType() == t.GetType()))
+                        currentTrains.Add(t);
             }
             if (up.upgraders != null)
                 foreach (IUpgrader u in up.upgraders)
@@ -541,7 +455,7 @@ namespace Sytavia.CSpaceEngine
             target = targetU != null ? targetU.position : point;
             targetUnit = targetU;
             autoTarget = false;
-            returning = a == Action.Load && content.total() >= capacity();
+            returning = a == Action.Load && content.total() >= getCapacity();
         }
 
         internal void setRallyPoint(VectorFixed p)
@@ -599,7 +513,7 @@ namespace Sytavia.CSpaceEngine
                 underAttackTicks--;
             if (cooldownTicks > 0)
                 cooldownTicks--;
-            if (lifetime() > Fixed.ZERO && age >= RTSEngine.toTicks(lifetime()))
+            if (getLifetime() > Fixed.ZERO && age >= RTSEngine.toTicks(getLifetime()))
             {
                 dead = true;
                 return;
@@ -611,7 +525,7 @@ namespace Sytavia.CSpaceEngine
             {
                 if (projectile)
                 {
-                    if (lifetime() <= Fixed.ZERO)
+                    if (getLifetime() <= Fixed.ZERO)
                         dead = true;
                     targetUnit = null;
                 }
@@ -687,7 +601,7 @@ namespace Sytavia.CSpaceEngine
             {
                 if (projectile)
                 {
-                    speed += acceleration() / RTSEngine.TICKS_PER_SECOND;
+                    speed += getAcceleration() / RTSEngine.TICKS_PER_SECOND;
                     advance();
                 }
                 else
@@ -700,15 +614,15 @@ namespace Sytavia.CSpaceEngine
             {
                 if (distance <= size + targetUnit.size)
                 {
-                    targetUnit.takeHit(damage, damageType());
+                    targetUnit.takeHit(damage, getDamageType());
                     dead = true;
                     return;
                 }
                 steer(target, projectile);
                 return;
             }
-            Fixed reach = range() + targetUnit.size;
-            if (autoTarget && (distance > lineOfSight() + targetUnit.size || (!isInternalBuilt() && distance > reach)))
+            Fixed reach = getRange() + targetUnit.size;
+            if (autoTarget && (distance > getLineOfSight() + targetUnit.size || (!isInternalBuilt() && distance > reach)))
             {
                 order(Action.NONE, position, null);
                 return;
@@ -720,7 +634,7 @@ namespace Sytavia.CSpaceEngine
             }
             moveTowards(position, Fixed.ZERO);
             Fixed toTarget = Fixed.atan2(target.y - position.y, target.x - position.x);
-            if (aimNeeded())
+            if (doesAimNeeded())
             {
                 turnTowards(toTarget);
                 if (Fixed.abs(Fixed.normalizeAngle(toTarget - angle)) > (Fixed)0.1)
@@ -728,13 +642,13 @@ namespace Sytavia.CSpaceEngine
             }
             if (cooldownTicks > 0)
                 return;
-            cooldownTicks = RTSEngine.toTicks(cooldownTime());
+            cooldownTicks = RTSEngine.toTicks(getCooldownTime());
             UnitBase shot = weapon.CloneFor(owner);
-            Fixed shotAngle = aimNeeded() ? angle : toTarget;
+            Fixed shotAngle = doesAimNeeded() ? angle : toTarget;
             VectorFixed offset = new VectorFixed(Fixed.cos(shotAngle), Fixed.sin(shotAngle), Fixed.ZERO) * size;
             shot.enterWorld(position + offset, shotAngle, userData, false);
             shot.projectile = true;
-            shot.speed = projectileSpeed();
+            shot.speed = getProjectileSpeed();
             shot.order(Action.Attack, target, targetUnit);
             engine.spawn(shot);
             shot.emitSelectionSound();
@@ -742,7 +656,7 @@ namespace Sytavia.CSpaceEngine
 
         private bool inReach(UnitBase other)
         {
-            return (other.position - position).length() <= range() + other.size;
+            return (other.position - position).length() <= getRange() + other.size;
         }
 
         private void controlHarvest(RTSEngine engine)
@@ -750,7 +664,7 @@ namespace Sytavia.CSpaceEngine
             if (!returning)
             {
                 if (targetUnit == null || targetUnit.dead || targetUnit.vanished || targetUnit.content.empty())
-                    targetUnit = engine.findNearest(this, u => u.harvestable() && !u.content.empty());
+                    targetUnit = engine.findNearest(this, u => u.isHarvestable() && !u.content.empty());
                 if (targetUnit == null)
                 {
                     if (content.empty())
@@ -762,8 +676,8 @@ namespace Sytavia.CSpaceEngine
                 target = targetUnit.position;
                 if (!moveTowards(target, size + targetUnit.size))
                     return;
-                Fixed room = capacity() - content.total();
-                Fixed amount = workRate() / RTSEngine.TICKS_PER_SECOND;
+                Fixed room = getCapacity() - content.total();
+                Fixed amount = getWorkRate() / RTSEngine.TICKS_PER_SECOND;
                 for (int i = 0; i < content.amounts.Length && room > Fixed.ZERO; i++)
                 {
                     Fixed take = amount < room ? amount : room;
@@ -805,7 +719,7 @@ namespace Sytavia.CSpaceEngine
             if (!moveTowards(target, size + targetUnit.size))
                 return;
             int ticks = RTSEngine.toTicks(targetUnit.getTrainingTime());
-            targetUnit.repair(ticks <= 0 ? targetUnit.maxHitPoints : targetUnit.maxHitPoints * workRate() / ticks);
+            targetUnit.repair(ticks <= 0 ? targetUnit.maxHitPoints : targetUnit.maxHitPoints * getWorkRate() / ticks);
         }
 
         /// <summary>
@@ -814,7 +728,7 @@ namespace Sytavia.CSpaceEngine
         private void turnTowards(Fixed heading)
         {
             Fixed diff = Fixed.normalizeAngle(heading - angle);
-            Fixed step = turnSpeed() / RTSEngine.TICKS_PER_SECOND;
+            Fixed step = getTurnSpeed() / RTSEngine.TICKS_PER_SECOND;
             if (Fixed.abs(diff) <= step)
                 angle = heading;
             else
@@ -832,7 +746,7 @@ namespace Sytavia.CSpaceEngine
                 return;
             }
             turnTowards(Fixed.atan2(point.y - position.y, point.x - position.x));
-            speed += acceleration() / RTSEngine.TICKS_PER_SECOND;
+            speed += getAcceleration() / RTSEngine.TICKS_PER_SECOND;
             advance();
         }
 
@@ -847,7 +761,7 @@ namespace Sytavia.CSpaceEngine
         /// </summary>
         private bool moveTowards(VectorFixed point, Fixed stopDistance)
         {
-            Fixed accel = acceleration();
+            Fixed accel = getAcceleration();
             Fixed dv = accel / RTSEngine.TICKS_PER_SECOND;
             VectorFixed delta = point - position;
             Fixed distance = delta.length() - stopDistance;

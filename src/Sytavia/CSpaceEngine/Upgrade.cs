@@ -43,8 +43,8 @@ namespace Sytavia.CSpaceEngine
     }
 
     /// <summary>
-    /// Changes to a unit type: bonuses are added, a non-null modification replaces the value
-    /// (true sets a flag, false clears it).
+    /// Changes to a unit type. UnitBase.applyUpgrade applies the fields the game's upgrades set;
+    /// HTMLTechtreeGenerator shows them all.
     /// </summary>
     public class Upgrade
     {
@@ -86,34 +86,6 @@ namespace Sytavia.CSpaceEngine
         public object newSound;
         public object newTexture;
         public UnitBase weaponReplace;
-
-        internal Upgrade copy()
-        {
-            return (Upgrade)MemberwiseClone();
-        }
-
-        /// <summary>
-        /// Sums the bonuses; the other upgrade's modifications replace these where it has one.
-        /// </summary>
-        internal void add(Upgrade up)
-        {
-            accelerationBonus += up.accelerationBonus;
-            capacityBonus += up.capacityBonus;
-            cooldownBonus += up.cooldownBonus;
-            lifeTimeModification += up.lifeTimeModification;
-            lineOfSightBonus += up.lineOfSightBonus;
-            projectileSpeedBonus += up.projectileSpeedBonus;
-            rangeBonus += up.rangeBonus;
-            turnSpeedBonus += up.turnSpeedBonus;
-            workRateBonus += up.workRateBonus;
-            aimNeededModification = up.aimNeededModification ?? aimNeededModification;
-            canAttack = up.canAttack ?? canAttack;
-            canBuild = up.canBuild ?? canBuild;
-            canHarvest = up.canHarvest ?? canHarvest;
-            madeDepositPlace = up.madeDepositPlace ?? madeDepositPlace;
-            madeHarvestable = up.madeHarvestable ?? madeHarvestable;
-            damageTypeModification = up.damageTypeModification ?? damageTypeModification;
-        }
     }
 
     public class CommandStruct

@@ -271,13 +271,13 @@ namespace CSpaceEngine
         {
             UnitBase b = parent as UnitBase;
             UnitBase c = child as UnitBase;
-            return b != null && c != null && !c.isInternalBuilt() && b.builds() && b.workRate() > Fixed.ZERO;
+            return b != null && c != null && !c.isInternalBuilt() && b.canBuild() && b.getWorkRate() > Fixed.ZERO;
         }
 
         private static Fixed getDuration(ITrainable parent, ITrainable child)
         {
             if (isBuilding(parent, child))
-                return child.getTrainingTime() / ((UnitBase)parent).workRate();
+                return child.getTrainingTime() / ((UnitBase)parent).getWorkRate();
             return child.getTrainingTime();
         }
 
@@ -440,7 +440,7 @@ namespace CSpaceEngine
         private static bool isHarvester(ITrainable t)
         {
             UnitBase u = t as UnitBase;
-            return u != null && u.harvests() && u.isInternalBuilt();
+            return u != null && u.canHarvest() && u.isInternalBuilt();
         }
 
         private static void command(RTSEngine engine, PlayerBase p, UnitBase u, UnitBase.Action a, VectorFixed at, int targetId)
@@ -510,7 +510,7 @@ namespace CSpaceEngine
             // A copy: placing a building adds to the player's list.
             List<UnitBase> units = new List<UnitBase>(p.getUnits());
             UnitBase home = units.Find(u => u.depositPlace()) ?? units[0];
-            List<UnitBase> gatherers = units.FindAll(u => isFinished(u) && u.harvests());
+            List<UnitBase> gatherers = units.FindAll(u => isFinished(u) && u.canHarvest());
             List<UnitBase> army = units.FindAll(u => isFinished(u) && isArmed(u));
 
             foreach (UnitBase site in units)
@@ -528,12 +528,12 @@ namespace CSpaceEngine
             foreach (UnitBase g in gatherers)
                 if (g.getAction() == UnitBase.Action.NONE)
                 {
-                    UnitBase meteor = engine.findNearest(g, u => u.harvestable() && !u.getContent().empty());
+                    UnitBase meteor = engine.findNearest(g, u => u.isHarvestable() && !u.getContent().empty());
                     if (meteor != null)
                         command(engine, p, g, UnitBase.Action.Load, meteor.getPosition(), meteor.getId());
                 }
 
-            if (!units.Exists(u => u.isDepositPlace() && (u.depositPlace() || u.underConstruction())) && gatherers.Count > 0)
+            if (!units.Exists(u => u.isDepositPlace()) && gatherers.Count > 0)
             {
                 // Without a place to unload nothing is gathered: that comes first.
                 ITrainable deposit = new List<ITrainable>(gatherers[0].getCurrentTrains()).Find(t => t is UnitBase && ((UnitBase)t).isDepositPlace());
