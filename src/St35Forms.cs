@@ -33,13 +33,20 @@ namespace St35
 
         protected TextBox addField(string label, string value)
         {
-            add(new Label { Text = label, Height = 16 });
-            return add(new TextBox { Text = value });
+            Label l = new Label();
+            l.Text = label;
+            l.Height = 16;
+            add(l);
+            TextBox t = new TextBox();
+            t.Text = value;
+            return add(t);
         }
 
         protected Button addButton(string text, EventHandler click)
         {
-            Button b = add(new Button { Text = text });
+            Button b = new Button();
+            b.Text = text;
+            add(b);
             b.Click += click;
             return b;
         }
@@ -133,7 +140,11 @@ namespace St35
             : base("Játékosok")
         {
             window = w;
-            list = add(new ListBox { Height = 120, BackColor = Color.Black, DrawMode = DrawMode.OwnerDrawFixed });
+            list = new ListBox();
+            list.Height = 120;
+            list.BackColor = Color.Black;
+            list.DrawMode = DrawMode.OwnerDrawFixed;
+            add(list);
             list.DrawItem += drawPlayer;
             TextBox port = addField("Port:", "12345");
             addButton("Hallgatózás indítása", delegate
@@ -148,8 +159,11 @@ namespace St35
             {
                 run(delegate { server.stopListening(); }, "A hallgatózás leállt.");
             });
-            status = add(new Label { Height = 32 });
-            Timer refresh = new Timer { Interval = 1000 };
+            status = new Label();
+            status.Height = 32;
+            add(status);
+            Timer refresh = new Timer();
+            refresh.Interval = 1000;
             refresh.Tick += delegate { refreshPlayers(); };
             refresh.Start();
         }
@@ -182,7 +196,6 @@ namespace St35
             if (e.Index < 0)
                 return;
             PlayerBase p = (PlayerBase)list.Items[e.Index];
-            // The engine's own neutral player is a bare PlayerBase.
             Player player = p as Player;
             using (Brush b = new SolidBrush(player != null ? player.getFormsColor() : Color.White))
                 e.Graphics.DrawString(String.Format("{0} (csapat: {1})", p.getName(), p.getTeam()), e.Font, b, e.Bounds);

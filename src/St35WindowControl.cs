@@ -21,7 +21,7 @@ namespace SpaceTactics35
 
             foreach (Sprite s in sprites.ToArray())
                 s.control();
-            sprites.RemoveAll(s => s.isFinished());
+            sprites.RemoveAll(delegate(Sprite s) { return s.isFinished(); });
 
             if (firstRenderDone)
                 OpenGL.fitViewport(this);
@@ -29,9 +29,16 @@ namespace SpaceTactics35
             if (firstRenderDone && ++pgcntr >= PLAYER_GLUI_CONTROL_UPDATE_IN_FRAMES)
             {
                 pgcntr = 0;
-                PlayerBase human = engine.players.Find(p => p.getHumanControlled());
+                PlayerBase human = engine.getHumanPlayer();
                 if (human != null)
-                    human.updateGUI(new UpdateGUIStruct { controls = glUiControls, ghost = buildingGhost, aspectRatio = aspectRatio, appWin = this });
+                {
+                    UpdateGUIStruct ugs = new UpdateGUIStruct();
+                    ugs.controls = glUiControls;
+                    ugs.ghost = buildingGhost;
+                    ugs.aspectRatio = aspectRatio;
+                    ugs.appWin = this;
+                    human.updateGUI(ugs);
+                }
             }
 
             Point mouse = PointToClient(Control.MousePosition);

@@ -192,7 +192,7 @@ namespace Sytavia.CSpaceEngine
         public bool isDefated(bool team)
         {
             if (team && hoster != null && this.team != -1)
-                return hoster.players.TrueForAll(p => p.team != this.team || p.defeated);
+                return hoster.players.TrueForAll(delegate(PlayerBase p) { return p.team != this.team || p.defeated; });
             return defeated;
         }
 

@@ -79,12 +79,12 @@ namespace Sytavia.CSpaceEngine
 
         internal PlayerBase getHumanPlayer()
         {
-            return players.Find(p => p.getHumanControlled());
+            return players.Find(delegate(PlayerBase p) { return p.getHumanControlled(); });
         }
 
         internal PlayerBase findPlayer(int id)
         {
-            return players.Find(p => p.getId() == id);
+            return players.Find(delegate(PlayerBase p) { return p.getId() == id; });
         }
 
         internal UnitBase findUnit(int id)
@@ -125,7 +125,7 @@ namespace Sytavia.CSpaceEngine
         internal UnitBase findEnemyInSight(UnitBase u)
         {
             Fixed sight = u.getLineOfSight();
-            UnitBase enemy = findNearest(u, o => !o.projectile && o.isAutoAttackable() && u.getOwner().isEnemyOf(o.getOwner()));
+            UnitBase enemy = findNearest(u, delegate(UnitBase o) { return !o.projectile && o.isAutoAttackable() && u.getOwner().isEnemyOf(o.getOwner()); });
             if (enemy == null)
                 return null;
             VectorFixed d = enemy.getPosition() - u.getPosition();
@@ -227,10 +227,11 @@ namespace Sytavia.CSpaceEngine
 
         private void executeDueCommands()
         {
-            List<CommandStruct> due = pending.FindAll(c => c.eventAt <= worldTimer);
+            Predicate<CommandStruct> isDue = delegate(CommandStruct c) { return c.eventAt <= worldTimer; };
+            List<CommandStruct> due = pending.FindAll(isDue);
             if (due.Count == 0)
                 return;
-            pending.RemoveAll(c => c.eventAt <= worldTimer);
+            pending.RemoveAll(isDue);
             due.Sort(delegate(CommandStruct a, CommandStruct b)
             {
                 if (a.eventAt != b.eventAt)
@@ -322,7 +323,7 @@ namespace Sytavia.CSpaceEngine
             CommandStruct c = new CommandStruct();
             c.actionType = action;
             c.angle = Fixed.ZERO;
-            c.selectedUnitIds = units.ConvertAll(u => u.getId()).ToArray();
+            c.selectedUnitIds = units.ConvertAll(delegate(UnitBase u) { return u.getId(); }).ToArray();
             c.target = point;
             c.targetUnitId = targetId;
             c.relatedPlayerId = p.getId();
@@ -361,7 +362,7 @@ namespace Sytavia.CSpaceEngine
             PlayerBase p = getHumanPlayer();
             if (p == null || p.getSelectedUnits().Count == 0)
                 return;
-            UnitBase clicked = unitAt(worldPoint, u => isVisible(p, u));
+            UnitBase clicked = unitAt(worldPoint, delegate(UnitBase u) { return isVisible(p, u); });
             Dictionary<UnitBase.Action, List<UnitBase>> orders = new Dictionary<UnitBase.Action, List<UnitBase>>();
             foreach (UnitBase u in p.getSelectedUnits())
             {
@@ -432,9 +433,9 @@ namespace Sytavia.CSpaceEngine
             PlayerBase p = getHumanPlayer();
             if (p == null)
                 return;
-            p.select(u => inArea(u, c1, c2), f);
+            p.select(delegate(UnitBase u) { return inArea(u, c1, c2); }, f);
             if (p.getSelectedUnits().Count == 0)
-                p.setExternalSelection(unitAt((c1 + c2) / 2, u => u.getOwner() != p && isVisible(p, u)));
+                p.setExternalSelection(unitAt((c1 + c2) / 2, delegate(UnitBase u) { return u.getOwner() != p && isVisible(p, u); }));
         }
 
         /// <summary>
@@ -446,11 +447,11 @@ namespace Sytavia.CSpaceEngine
             PlayerBase p = getHumanPlayer();
             if (p == null)
                 return;
-            UnitBase clicked = unitAt(at, u => u.getOwner() == p);
+            UnitBase clicked = unitAt(at, delegate(UnitBase u) { return u.getOwner() == p; });
             if (clicked == null)
                 return;
             Type t = clicked.GetType();
-            p.select(u => u.GetType() == t && inArea(u, min, max), f);
+            p.select(delegate(UnitBase u) { return u.GetType() == t && inArea(u, min, max); }, f);
         }
 
         /// <summary>
@@ -475,7 +476,7 @@ namespace Sytavia.CSpaceEngine
         {
             PlayerBase p = getHumanPlayer();
             if (p != null)
-                p.select(u => u.isInGroup(n), f);
+                p.select(delegate(UnitBase u) { return u.isInGroup(n); }, f);
         }
 
         /// <summary>
@@ -578,7 +579,7 @@ namespace Sytavia.CSpaceEngine
             pending.Clear();
             foreach (PlayerBase p in players)
                 p.clearUnits();
-            PlayerBase neutral = players.Find(p => p.getTeam() == -1);
+            PlayerBase neutral = players.Find(delegate(PlayerBase p) { return p.getTeam() == -1; });
             if (neutral == null)
             {
                 int id = 0;
@@ -590,7 +591,7 @@ namespace Sytavia.CSpaceEngine
                 players.Add(neutral);
                 neutral.setEngine(this);
             }
-            List<PlayerBase> actors = players.FindAll(p => p.getTeam() != -1);
+            List<PlayerBase> actors = players.FindAll(delegate(PlayerBase p) { return p.getTeam() != -1; });
             int n = System.Math.Max(1, actors.Count);
 
             for (int i = 0; i < unitCount; i++)

@@ -364,7 +364,7 @@ namespace Sytavia.CSpaceEngine
                 if (currentTrains == null)
                     currentTrains = new List<ITrainable>();
                 foreach (ITrainable t in up.newStuff)
-                    if (!currentTrains.Exists(c => c.GetType() == t.GetType()))
+                    if (!currentTrains.Exists(delegate(ITrainable c) { return c.GetType() == t.GetType(); }))
                         currentTrains.Add(t);
             }
             if (up.upgraders != null)
@@ -664,7 +664,7 @@ namespace Sytavia.CSpaceEngine
             if (!returning)
             {
                 if (targetUnit == null || targetUnit.dead || targetUnit.vanished || targetUnit.content.empty())
-                    targetUnit = engine.findNearest(this, u => u.isHarvestable() && !u.content.empty());
+                    targetUnit = engine.findNearest(this, delegate(UnitBase u) { return u.isHarvestable() && !u.content.empty(); });
                 if (targetUnit == null)
                 {
                     if (content.empty())
@@ -694,7 +694,7 @@ namespace Sytavia.CSpaceEngine
                     returning = true;
                 return;
             }
-            UnitBase deposit = engine.findNearest(this, u => u.owner == owner && u.depositPlace());
+            UnitBase deposit = engine.findNearest(this, delegate(UnitBase u) { return u.owner == owner && u.depositPlace(); });
             if (deposit == null)
             {
                 moveTowards(position, Fixed.ZERO);

@@ -72,7 +72,7 @@ namespace CSpaceEngine
             foreach (Type t in typeof(UnitBase).Assembly.GetTypes())
                 if (!t.IsAbstract && (t.IsSubclassOf(typeof(UnitBase)) || t.IsSubclassOf(typeof(Research))))
                     types.Add(t);
-            types.Sort((a, b) => string.CompareOrdinal(a.FullName, b.FullName));
+            types.Sort(delegate(Type a, Type b) { return string.CompareOrdinal(a.FullName, b.FullName); });
             Dictionary<Type, ITrainable> result = new Dictionary<Type, ITrainable>();
             foreach (Type t in types)
             {
@@ -127,8 +127,14 @@ namespace CSpaceEngine
 
         private static void addEdge(List<Edge> edges, Type parent, Type child, Research research, bool removed)
         {
-            if (!edges.Exists(e => e.parent == parent && e.child == child && e.research == research && e.removed == removed))
-                edges.Add(new Edge { parent = parent, child = child, research = research, removed = removed });
+            if (edges.Exists(delegate(Edge e) { return e.parent == parent && e.child == child && e.research == research && e.removed == removed; }))
+                return;
+            Edge edge = new Edge();
+            edge.parent = parent;
+            edge.child = child;
+            edge.research = research;
+            edge.removed = removed;
+            edges.Add(edge);
         }
 
         /// <summary>
@@ -372,7 +378,13 @@ namespace CSpaceEngine
         {
             ITrainable parent = templates[e.parent];
             ITrainable item = templates[e.child];
-            return new Step { item = item, at = e.parent, count = count, time = getDuration(parent, item), building = isBuilding(parent, item) };
+            Step s = new Step();
+            s.item = item;
+            s.at = e.parent;
+            s.count = count;
+            s.time = getDuration(parent, item);
+            s.building = isBuilding(parent, item);
+            return s;
         }
 
         private static string getTypeName(Type t)
@@ -509,15 +521,17 @@ namespace CSpaceEngine
             }
             // A copy: placing a building adds to the player's list.
             List<UnitBase> units = new List<UnitBase>(p.getUnits());
-            UnitBase home = units.Find(u => u.depositPlace()) ?? units[0];
-            List<UnitBase> gatherers = units.FindAll(u => isFinished(u) && u.canHarvest());
-            List<UnitBase> army = units.FindAll(u => isFinished(u) && isArmed(u));
+            UnitBase home = units.Find(delegate(UnitBase u) { return u.depositPlace(); });
+            if (home == null)
+                home = units[0];
+            List<UnitBase> gatherers = units.FindAll(delegate(UnitBase u) { return isFinished(u) && u.canHarvest(); });
+            List<UnitBase> army = units.FindAll(delegate(UnitBase u) { return isFinished(u) && isArmed(u); });
 
             foreach (UnitBase site in units)
             {
                 if (!site.underConstruction())
                     continue;
-                int builders = gatherers.FindAll(g => g.getAction() == UnitBase.Action.Build && g.getTargetUnit() == site).Count;
+                int builders = gatherers.FindAll(delegate(UnitBase g) { return g.getAction() == UnitBase.Action.Build && g.getTargetUnit() == site; }).Count;
                 foreach (UnitBase g in gatherers)
                     if (builders < BUILDER_COUNT && g.getAction() != UnitBase.Action.Build)
                     {
@@ -528,21 +542,28 @@ namespace CSpaceEngine
             foreach (UnitBase g in gatherers)
                 if (g.getAction() == UnitBase.Action.NONE)
                 {
-                    UnitBase meteor = engine.findNearest(g, u => u.isHarvestable() && !u.getContent().empty());
+                    UnitBase meteor = engine.findNearest(g, delegate(UnitBase u) { return u.isHarvestable() && !u.getContent().empty(); });
                     if (meteor != null)
                         command(engine, p, g, UnitBase.Action.Load, meteor.getPosition(), meteor.getId());
                 }
 
-            if (!units.Exists(u => u.isDepositPlace()) && gatherers.Count > 0)
+            if (!units.Exists(delegate(UnitBase u) { return u.isDepositPlace(); }) && gatherers.Count > 0)
             {
                 // Without a place to unload nothing is gathered: that comes first.
-                ITrainable deposit = new List<ITrainable>(gatherers[0].getCurrentTrains()).Find(t => t is UnitBase && ((UnitBase)t).isDepositPlace());
+                ITrainable deposit = new List<ITrainable>(gatherers[0].getCurrentTrains()).Find(delegate(ITrainable t) { return t is UnitBase && ((UnitBase)t).isDepositPlace(); });
                 if (deposit != null)
-                    doStep(p, engine, s, new Step { item = deposit, at = gatherers[0].GetType(), count = 1, building = true }, units, gatherers[0]);
+                {
+                    Step step = new Step();
+                    step.item = deposit;
+                    step.at = gatherers[0].GetType();
+                    step.count = 1;
+                    step.building = true;
+                    doStep(p, engine, s, step, units, gatherers[0]);
+                }
             }
             else if (s.goal != null)
             {
-                Plan plan = makePlan(p, s.goal, army.FindAll(u => u.GetType() == s.goal).Count + 1);
+                Plan plan = makePlan(p, s.goal, army.FindAll(delegate(UnitBase u) { return u.GetType() == s.goal; }).Count + 1);
                 if (plan != null && plan.steps.Count > 0)
                     doStep(p, engine, s, plan.steps[0], units, home);
             }
@@ -560,7 +581,7 @@ namespace CSpaceEngine
 
             if (army.Count >= ATTACK_SIZE)
             {
-                UnitBase enemy = engine.findNearest(army[0], u => !u.projectile && p.isEnemyOf(u.getOwner()));
+                UnitBase enemy = engine.findNearest(army[0], delegate(UnitBase u) { return !u.projectile && p.isEnemyOf(u.getOwner()); });
                 if (enemy != null)
                 {
                     s.phase = "Támadás: " + enemy.getName();
@@ -578,7 +599,7 @@ namespace CSpaceEngine
             if (step.building)
             {
                 // A site of it already stands: the gatherers build it.
-                if (units.Exists(u => u.GetType() == t) || !p.getResources().hasEnoughResources(step.item.getCost()))
+                if (units.Exists(delegate(UnitBase u) { return u.GetType() == t; }) || !p.getResources().hasEnoughResources(step.item.getCost()))
                     return;
                 UnitBase b = (UnitBase)step.item;
                 Fixed angle = Fixed.PI2 * units.Count / 7;
@@ -587,7 +608,7 @@ namespace CSpaceEngine
                 command(engine, p, null, UnitBase.Action.PLACE_BUILDING, at, b.getPrototypeId());
                 return;
             }
-            if (step.item is Research && countTraining(units, x => x.GetType() == t) > 0)
+            if (step.item is Research && countTraining(units, delegate(ITrainable x) { return x.GetType() == t; }) > 0)
                 return;
             foreach (UnitBase u in units)
             {

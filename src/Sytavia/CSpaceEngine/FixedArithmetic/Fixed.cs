@@ -265,7 +265,7 @@ namespace Sytavia.CSpaceEngine.FixedArithmetic
 
         public string ToString(string format, IFormatProvider formatProvider)
         {
-            return ((double)this).ToString(format ?? "0.###", formatProvider);
+            return ((double)this).ToString(format == null ? "0.###" : format, formatProvider);
         }
     }
 }

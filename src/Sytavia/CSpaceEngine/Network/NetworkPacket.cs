@@ -75,7 +75,7 @@ namespace Sytavia.CSpaceEngine
             switch (type)
             {
                 case PacketType.CHAT:
-                    w.Write(chatMessage ?? "");
+                    w.Write(chatMessage == null ? "" : chatMessage);
                     break;
                 case PacketType.packet_ping:
                     w.Write(timer);
@@ -86,7 +86,7 @@ namespace Sytavia.CSpaceEngine
                     break;
                 case PacketType.client_info:
                 case PacketType.version_mismatch:
-                    w.Write(chatMessage ?? "");
+                    w.Write(chatMessage == null ? "" : chatMessage);
                     w.Write(myVersion);
                     w.Write(version);
                     break;

@@ -129,7 +129,7 @@ namespace Sytavia.CSpaceEngine
             {
                 NetworkPacket np = new NetworkPacket();
                 np.type = NetworkPacket.PacketType.players_descriptor;
-                np.players = players.ConvertAll(p => describe(p, link.nick)).ToArray();
+                np.players = players.ConvertAll(delegate(PlayerBase p) { return describe(p, link.nick); }).ToArray();
                 link.send(np);
             }
         }
