@@ -72,10 +72,10 @@ namespace SpaceTactics35
         /// </summary>
         internal bool transmitMouseUp(double x, double y, MouseEventArgs e)
         {
-            // Only releases over the control reach onMouseUp; a release outside never resets the
-            // pressed flag here, but leaving the control does through onMouseOut.
+            // Only releases over the control reach onMouseUp; a release outside ends the press.
             if (left <= x && x <= left + width && top <= y && y <= top + height)
                 return onMouseUp(x, y, e);
+            pressed = false;
             return false;
         }
 

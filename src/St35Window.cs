@@ -571,12 +571,17 @@ namespace SpaceTactics35
                 return;
             }
 
-            foreach (GLUIControl gc in glUiControls)
+            // Every control hears the release, so a press let go elsewhere ends; the release of a
+            // box that began outside them still ends the box.
+            bool consumed = false;
+            foreach (GLUIControl gc in glUiControls.ToArray())
             {
                 Vector3D v = convertWindowCoordsToGuiCoord(e.X, e.Y);
                 if (gc.transmitMouseUp(v.x, v.y, e))
-                    return;
+                    consumed = true;
             }
+            if (consumed && !selecting)
+                return;
 
 
 

@@ -39,6 +39,8 @@ namespace SpaceTactics35
                     ugs.appWin = this;
                     human.updateGUI(ugs);
                 }
+                else
+                    glUiControls.Clear();
             }
 
             Point mouse = PointToClient(Control.MousePosition);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using System.Windows.Forms;
 using Sytavia.CSpaceEngine;
 using Sytavia.MathStuff;
@@ -78,7 +77,7 @@ namespace SpaceTactics35.Tests
         }
 
         [Fact]
-        public void aDoubleClickOnATrainButtonTrainsTwice()
+        public void aDoubleClickOnATrainButtonTrainsTwiceAndAPressLetGoElsewhereEnds()
         {
             WindowTests.onWindow(delegate(St35Window w)
             {
@@ -90,10 +89,17 @@ namespace SpaceTactics35.Tests
                 int x = w.ClientSize.Width / 10, y = w.ClientSize.Height * 35 / 100;
                 string[] events = { "OnMouseDown", "OnMouseUp", "OnMouseDown", "OnMouseDoubleClick", "OnMouseUp" };
                 foreach (string name in events)
-                    typeof(St35Window).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(w, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+                    WindowTests.call(w, name, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
                 WindowTests.pump(300);
                 Assert.Equal(1000 - 2 * 50, (double)bob.getResources().getResource(1));
+
+                // Pressed on the button, let go over empty space: the panel follows the selection.
+                WindowTests.call(w, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                WindowTests.call(w, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, w.ClientSize.Width / 2, y, 0));
+                Vector3D far = new Vector3D(1e6, 1e6, 0);
+                w.engine.selectUnits(far, far, TestWorld.replace);
+                WindowTests.pump(600);
+                Assert.Single((List<GLUIControl>)WindowTests.field(w, "glUiControls"));
             });
         }
     }

@@ -106,12 +106,12 @@ namespace SpaceTactics35.Tests
             Assert.Contains("<Játékos>:szia mindenki", text);
         }
 
-        private static object field(St35Window w, string name)
+        internal static object field(St35Window w, string name)
         {
             return typeof(St35Window).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(w);
         }
 
-        private static void call(St35Window w, string method, object e)
+        internal static void call(St35Window w, string method, object e)
         {
             typeof(St35Window).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(w, new object[] { e });
         }
@@ -149,6 +149,13 @@ namespace SpaceTactics35.Tests
                 call(w, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
                 Assert.InRange(w.getCenter().x, 4000, 5300);
                 Assert.InRange(w.getCenter().y, -700, 700);
+                // A box let go over the minimap ends there; with no players left, no panel stays.
+                call(w, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, w.ClientSize.Width / 2, w.ClientSize.Height / 2, 0));
+                call(w, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                Assert.False((bool)field(w, "selecting"));
+                w.sendCommand("/clearall");
+                pump(600);
+                Assert.Empty((List<GLUIControl>)field(w, "glUiControls"));
 
                 w.sendCommand("/fullscreen");
                 Assert.False(w.ControlBox);
