@@ -1126,7 +1126,7 @@ AI_PLAN <játékos_id> <egységtípus> <szám>
 
                         if (!Int32.TryParse(numUnit, out num))
                         {
-                            w.gameConsole.putString("A megadott egységtípus nem létezik.");
+                            w.gameConsole.putString("A darabszám egész szám legyen.");
                             return;
                         }
 

@@ -97,5 +97,17 @@ namespace SpaceTactics35.Tests
             Assert.True(near.getHitPoints() < 40);
             Assert.Equal(Fixed.ZERO, centre.getPosition().x);
         }
+
+        [Fact]
+        public void aShipThatClosesInFiresFromWhereItsShotsReach()
+        {
+            TestWorld w = new TestWorld();
+            Player a = w.addPlayer("a", 1, true);
+            Player b = w.addPlayer("b", 2, false);
+            w.add<U2FastShip>(a, 0, 0);
+            UnitBase target = w.add<U2Hangar>(b, 1200, 0);
+            w.run(25 * 10);
+            Assert.True(target.getHitPoints() < 4000);
+        }
     }
 }

@@ -57,6 +57,8 @@ namespace SpaceTactics35.Tests
                 Assert.Contains("már van", WindowTests.console(w));
                 w.sendCommand("/ai_plan " + bob + " SpaceTactics35.Nincs 2");
                 Assert.Contains("A megadott egységtípus nem létezik.", WindowTests.console(w));
+                w.sendCommand("/ai_plan " + bob + " SpaceTactics35.U2FastShip sok");
+                Assert.Contains("A darabszám egész szám legyen.", WindowTests.console(w));
                 w.sendCommand("/ai_plan 9999 SpaceTactics35.U2FastShip 2");
                 Assert.Contains("A megadott id-del nincs játékos.", WindowTests.console(w));
                 w.sendCommand("/ai_stats " + gep);

@@ -621,7 +621,7 @@ namespace Sytavia.CSpaceEngine
                 steer(target, projectile);
                 return;
             }
-            Fixed reach = getRange() + targetUnit.size;
+            Fixed reach = reachTo(targetUnit);
             if (autoTarget && (distance > getLineOfSight() + targetUnit.size || (!isInternalBuilt() && distance > reach)))
             {
                 order(Action.NONE, position, null);
@@ -656,7 +656,22 @@ namespace Sytavia.CSpaceEngine
 
         private bool inReach(UnitBase other)
         {
-            return (other.position - position).length() <= getRange() + other.size;
+            return (other.position - position).length() <= reachTo(other);
+        }
+
+        /// <summary>
+        /// The centre distance it fires at the other from: its range, but no further than its shot
+        /// flies in its lifetime.
+        /// </summary>
+        private Fixed reachTo(UnitBase other)
+        {
+            Fixed reach = getRange() + other.size;
+            if (weapon == null || weapon.getLifetime() <= Fixed.ZERO)
+                return reach;
+            int n = RTSEngine.toTicks(weapon.getLifetime()) - 1;
+            Fixed flight = (getProjectileSpeed() * n + weapon.getAcceleration() / RTSEngine.TICKS_PER_SECOND * n * (n + 1) / 2) / RTSEngine.TICKS_PER_SECOND;
+            Fixed shotReach = flight + size + weapon.size + other.size;
+            return shotReach < reach ? shotReach : reach;
         }
 
         private void controlHarvest(RTSEngine engine)
