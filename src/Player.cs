@@ -32,6 +32,9 @@ namespace SpaceTactics35
                 (Fixed)1000, // Minerals &
                 (Fixed)1000});// Iron &
         }
+        protected override Warehouse startingResources() {
+            return new Warehouse(new Fixed[] { (Fixed)1000, (Fixed)1000 });
+        }
         /// <summary>
         /// Color components are expected in 0..1. Each one is scaled to 0..255 and truncated, so
         /// 1.0 gives 255 and 0.5 gives 127. A component outside 0..1 would make FromArgb throw.

@@ -860,10 +860,10 @@ namespace SpaceTactics35
 
                     server.sendToAll(np);
                 }
-                // Without a client the chat line is only echoed to the local console; with one it
-                // goes up to the host, and the local server also broadcasts it when networking is
-                // on.
-                if (client == null)
+                // Without a connection the chat line is only echoed to the local console; with one
+                // it goes up to the host, and the local server also broadcasts it when networking
+                // is on.
+                if (client == null || !client.isConnected())
                     gameConsole.putString(np.chatMessage);
                 else
                     client.sendPacketUp(np);
@@ -1246,6 +1246,8 @@ Használat: /CONNECT <hosztnév> <port>
                         }
 
                         w.gameConsole.putString(String.Format("***** A kapcsolat létrejött a következővel: {0}:{1} ******", host, port));
+                        if (previous != null)
+                            previous.disconnect();
                         w.engine.setClient(w.client);
                     };
 

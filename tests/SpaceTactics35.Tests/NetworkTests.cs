@@ -61,8 +61,11 @@ namespace SpaceTactics35.Tests
         {
             List<string> units = new List<string>();
             foreach (PlayerBase p in e.players)
+            {
+                units.Add(p.getName() + ":" + p.getResources());
                 foreach (UnitBase u in p.getUnits())
                     units.Add(u.getId() + ":" + u.getPosition().x.raw + "," + u.getPosition().y.raw);
+            }
             units.Sort();
             return String.Join(" ", units.ToArray());
         }
@@ -82,6 +85,8 @@ namespace SpaceTactics35.Tests
                 RTSEngine host = hostWindow.engine, guest = guestWindow.engine;
                 int port = freePort();
                 hostWindow.server.startListening(port);
+                // A second connect replaces the first, which the host then drops.
+                guestWindow.sendCommand("/connect 127.0.0.1 " + port);
                 guestWindow.sendCommand("/connect 127.0.0.1 " + port);
                 guestWindow.sendCommand("szia");
                 Assert.True(step(delegate { return WindowTests.console(hostWindow).Contains("Kliens:szia") && WindowTests.console(guestWindow).Contains("Kliens:szia"); }, host, guest));
@@ -98,6 +103,10 @@ namespace SpaceTactics35.Tests
 
                 hostWindow.sendCommand("/addplayer Host human 1 255 0 0");
                 hostWindow.sendCommand("/addplayer Kliens network 2 0 0 255");
+                // A computer player spends before /START; the game starts from the same state.
+                hostWindow.sendCommand("/addplayer Gep computer 3 0 255 0");
+                for (int i = 0; i < 100; i++)
+                    host.control();
                 hostWindow.sendCommand("/start 10000 12345 67890 2 1");
                 Assert.True(pausedAt(50, host, guest));
                 Assert.Equal(describeWorld(host), describeWorld(guest));
@@ -126,6 +135,8 @@ namespace SpaceTactics35.Tests
                 step(delegate { return alone.ElapsedMilliseconds > 300; }, host);
                 Assert.InRange(host.worldTimer, guest.worldTimer + 2, guest.worldTimer + host.commandLatency);
                 hostWindow.server.stopListening();
+                // Without the host, the client's chat is echoed locally again.
+                Assert.True(step(delegate { guestWindow.sendCommand("egyedul"); return WindowTests.console(guestWindow).Contains("Kliens:egyedul"); }, guest));
             });
         }
 

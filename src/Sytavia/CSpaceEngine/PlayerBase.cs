@@ -219,7 +219,8 @@ namespace Sytavia.CSpaceEngine
         }
 
         /// <summary>
-        /// Every unit leaves; the unit ids start again, as on every peer that builds the same world.
+        /// Every unit leaves; the unit ids, resources, researches and computer plan start again, as
+        /// on every peer that builds the same world.
         /// </summary>
         internal void clearUnits()
         {
@@ -230,6 +231,14 @@ namespace Sytavia.CSpaceEngine
             selectionChanged = true;
             unitCounter = 0;
             defeated = false;
+            resources = startingResources();
+            upgrades.Clear();
+            aiState = null;
+        }
+
+        protected virtual Warehouse startingResources()
+        {
+            return new Warehouse();
         }
 
         /// <summary>

@@ -50,6 +50,17 @@ namespace Sytavia.CSpaceEngine
             link.send(hello);
         }
 
+        public bool isConnected()
+        {
+            return link != null && !link.isClosed();
+        }
+
+        public void disconnect()
+        {
+            if (link != null)
+                link.close();
+        }
+
         public void sendPacketUp(NetworkPacket np)
         {
             link.send(np);
