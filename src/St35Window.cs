@@ -1428,7 +1428,7 @@ Használat:
                         int unitCount;
                         if (!Int32.TryParse(tokens[2], out unitCount))
                         {
-                            w.gameConsole.putString("A meteorok számának pozitív egész számnak kell lennie.");
+                            w.gameConsole.putString("Az egységek számának pozitív egész számnak kell lennie.");
                             return;
                         }
 

@@ -87,6 +87,8 @@ namespace SpaceTactics35.Tests
                 w.sendCommand("/seed 1 2");
                 w.sendCommand("/generatesimmetric 3 1");
                 Assert.Equal(first, world(w));
+                w.sendCommand("/generatesimmetric 3 egy");
+                Assert.Contains("Az egységek számának pozitív egész számnak kell lennie.", WindowTests.console(w));
                 w.sendCommand("/start 3000 1 5 3 1");
                 Assert.NotEqual(first, world(w));
             });
