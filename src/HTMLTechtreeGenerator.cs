@@ -115,10 +115,9 @@ namespace SpaceTactics35
                 contentBuilder.Append(String.Format("<tr><td>Hatótávolság: </td><td>{0}du</td></tr>", unit.getRange()));
                 // A cooldown under one second is shown as shots per second, and anything else as
                 // seconds of cooldown. For example, 0.25 s becomes "4 lövés/s" and 2 s becomes "2
-                // sec cooldown". A zero cooldown takes the first branch and divides by zero, so
-                // the result is whatever double division gives for 1/0.
+                // sec cooldown". A zero cooldown is shown as "0 sec cooldown".
                 contentBuilder.Append(String.Format("<tr><td>Tűzgyorsaság: </td><td>{0}<sup></sup></td></tr>", 
-                    (double)unit.getCooldownTime() < 1 ?
+                    (double)unit.getCooldownTime() > 0 && (double)unit.getCooldownTime() < 1 ?
                     String.Format("{0} lövés/s", Math.Round(1 / (double)unit.getCooldownTime(),3)) :
                     String.Format("{0} sec cooldown", Math.Round((double)unit.getCooldownTime(),3))));
                 contentBuilder.Append(String.Format("<tr><td>Lövés kezdeti sebessége: </td><td>{0} du/s</td></tr>", unit.getProjectileSpeed()));
@@ -261,7 +260,7 @@ namespace SpaceTactics35
                         Warehouse costModification = new Warehouse(up.costModification);
                         if (!costModification.empty())
                         {
-                            contentBuilder.Append(String.Format("{0} átváltozás<br>", up.costModification));
+                            contentBuilder.Append(String.Format("{0} átváltozás<br>", costModification));
                         }
                     }
                     if (up.damageBonus != Fixed.ZERO)

@@ -94,8 +94,8 @@ namespace SpaceTactics35
             // Unbinds the texture so the black background and the lines below are drawn as flat
             // colors.
             Texture.BindNone();
-            // Vertical center of the minimap, 0.15*aspect below the top edge. With aspect 1.5, bgY
-            // is 0.775 and the map reaches down to 0.55.
+            // Vertical center of the minimap, 0.15*aspect above the bottom edge (GUI y grows
+            // downward). With aspect 1.5, bgY is 0.775 and the map reaches up to 0.55.
             double bgY = 1.0 - 0.15 * aspectRatio;
 
             OpenGLLibrary.glColor3f(0, 0, 0);
@@ -426,16 +426,16 @@ namespace SpaceTactics35
                             String.Format("{0} ({1}Á, {2}V)", trainee.getName(), cost[0], cost[1])
                          );
                         TrainingStruct ts = new TrainingStruct();
-                        // The handler holds the live selectedUnits list, so at click time it sees
-                        // the current selection, not the one from when the button was made.
-                        ts.trainee = i; ts.trainer = selectedUnits; ts.plr = this;
+                        // The handler holds a copy of the selection the button was made for, so a
+                        // click before the panel is rebuilt still trains what the button shows.
+                        ts.trainee = i; ts.trainer = new List<UnitBase>(selectedUnits); ts.plr = this;
                         ts.gluiControls = ugs.controls; ts.ghostUnit = ghost;
                         ((GLUILinkText)gb1).setClickAction(
                             delegate(object arg, MouseEventArgs e, double x, double y) {
                                 TrainingStruct certainTs = (TrainingStruct)arg;
                                 if (certainTs.trainer.Count < 1) return;
                                 // Looks the trainee up again by index at click time, through the
-                                // current first trainer.
+                                // first trainer.
                                 ITrainable trainee2 = certainTs.trainer[0].getCurrentTrains()[certainTs.trainee];
                                 UnitBase utrainee2 = trainee2 as UnitBase;
                                 // Research, or units built inside the trainer, are queued as an
@@ -476,8 +476,8 @@ namespace SpaceTactics35
                      );
                     ((GLUILinkText)gb1).setClickAction(
                             delegate(object arg, MouseEventArgs e, double x, double y) {
-                                // Receives the live selection list and queues a repeat toggle for
-                                // all of its units.
+                                // Receives a copy of the selection the button was made for and
+                                // queues a repeat toggle for all of its units.
                                 List<UnitBase> trainers = (List<UnitBase>)arg;
                                 CommandStruct cs = new CommandStruct();
                                 cs.actionType = UnitBase.Action.TOGGLE_REPEAT_QUEUE; cs.angle = Fixed.ZERO; cs.eventAt = 0;
@@ -493,7 +493,7 @@ namespace SpaceTactics35
 
                                 trainers[0].getOwner().getEngine().addToPending(cs);
                             }
-                            , selectedUnits);
+                            , new List<UnitBase>(selectedUnits));
                     ugs.controls.Add(gb1);
                 }
             }

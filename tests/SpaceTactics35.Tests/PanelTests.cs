@@ -54,6 +54,13 @@ namespace SpaceTactics35.Tests
             w.run(3);
             Assert.Null(centre.getTrainableBeingTrained());
             Assert.Equal(1000, (double)a.getResources().getResource(1));
+            // The centre's button let go after the selection moved on still trains at the centre.
+            a.updateGUI(ugs);
+            w.order(400, 0, 400, 0);
+            click(a, ugs, -0.8, -0.3);
+            w.run(3);
+            Assert.IsType<U2Gatherer>(centre.getTrainableBeingTrained());
+            Assert.Null(ugs.ghost.content);
 
             w.order(400, 0, 400, 0);
             a.updateGUI(ugs);

@@ -40,10 +40,10 @@ namespace Sytavia.MMIO
             //info returned from mmioinfo when reading
             public int lDiskOffset;
             /// <summary>
-            /// Fixed to four elements to match the inline native array; the array must have exactly
+            /// Fixed to three elements to match the inline native array; the array must have exactly
             /// this length when the struct is marshalled.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
             public UInt32[] adwInfo;
 
             //Reserved for use
