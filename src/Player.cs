@@ -418,6 +418,9 @@ namespace SpaceTactics35
                 // Null means this unit type trains nothing.
                 ReadOnlyCollection<ITrainable> trainerThings = homo.getCurrentTrains();
                 if (trainerThings != null) {
+                    // The buttons hold a copy of the selection they were made for, so a click
+                    // before the panel is rebuilt still acts as the button shows.
+                    List<UnitBase> shownTrainers = new List<UnitBase>(selectedUnits);
                     for (int i = 0; i < trainerThings.Count; i++) {
                         ITrainable trainee = trainerThings[i];
                         Fixed[] cost = trainee.getCost();
@@ -426,9 +429,7 @@ namespace SpaceTactics35
                             String.Format("{0} ({1}Á, {2}V)", trainee.getName(), cost[0], cost[1])
                          );
                         TrainingStruct ts = new TrainingStruct();
-                        // The handler holds a copy of the selection the button was made for, so a
-                        // click before the panel is rebuilt still trains what the button shows.
-                        ts.trainee = i; ts.trainer = new List<UnitBase>(selectedUnits); ts.plr = this;
+                        ts.trainee = i; ts.trainer = shownTrainers; ts.plr = this;
                         ts.gluiControls = ugs.controls; ts.ghostUnit = ghost;
                         ((GLUILinkText)gb1).setClickAction(
                             delegate(object arg, MouseEventArgs e, double x, double y) {
@@ -493,7 +494,7 @@ namespace SpaceTactics35
 
                                 trainers[0].getOwner().getEngine().addToPending(cs);
                             }
-                            , new List<UnitBase>(selectedUnits));
+                            , shownTrainers);
                     ugs.controls.Add(gb1);
                 }
             }
