@@ -21,19 +21,19 @@ namespace SpaceTactics35
             // Resource slot 0 and slot 1 both start at 1000. showUI and the training labels read
             // these two indices, so their order has to stay the same.
             resources = new Warehouse(new Fixed[] { 
-                (Fixed)1000, // Minerals &
-                (Fixed)1000});// Iron &
+                1000, // Minerals &
+                1000});// Iron &
         }
         /// <summary>
         /// Same as the constructor above, but passes an explicit id through to the base.
         /// </summary>
         public Player(string name, Vector3D color , bool hc, bool cc, bool net, int team, int id) : base( name,  color,  hc,  cc,  net,  team, id ) {
             resources = new Warehouse(new Fixed[] { 
-                (Fixed)1000, // Minerals &
-                (Fixed)1000});// Iron &
+                1000, // Minerals &
+                1000});// Iron &
         }
         protected override Warehouse startingResources() {
-            return new Warehouse(new Fixed[] { (Fixed)1000, (Fixed)1000 });
+            return new Warehouse(new Fixed[] { 1000, 1000 });
         }
         /// <summary>
         /// Color components are expected in 0..1. Each one is scaled to 0..255 and truncated, so
@@ -338,8 +338,8 @@ namespace SpaceTactics35
 
                             UnitGroupInfo ugi = new UnitGroupInfo();
                             ugi.count = ss.end - ss.start;
-                            ugi.hp = (Fixed)0;
-                            ugi.maxHP = (Fixed)0;
+                            ugi.hp = 0;
+                            ugi.maxHP = 0;
                             // The group is homogeneous, so the first unit's name stands for every
                             // chunk.
                             ugi.name = selectedUnits[0].getName();

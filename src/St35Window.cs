@@ -241,7 +241,7 @@ namespace SpaceTactics35
 
             // client is still null here; CONNECT creates one and passes it in through
             // engine.setClient.
-            engine = new RTSEngine(server, client, (Fixed)10000L);
+            engine = new RTSEngine(server, client, 10000);
             // Units are built with this same sprites list, and onDraw shows every entry after the
             // units.
             engine.userUnitData = sprites;
@@ -627,7 +627,7 @@ namespace SpaceTactics35
                 {
                     // One notch of 120 turns the ghost by 0.24 in Fixed; the sign follows the
                     // wheel direction.
-                    buildingGhost.content.forcefullyTurn((Fixed)(e.Delta*0.002));
+                    buildingGhost.content.forcefullyTurn(e.Delta*0.002);
                 }
 
             }
@@ -1611,7 +1611,7 @@ méret: a térkép mérete.
                         w.gameConsole.putString("A térkép mérete beállítva.");
                         // mapSize is the border ring radius in onDraw and the ± range for random
                         // placement.
-                        w.engine.mapSize = (Fixed)(long)mapSize;
+                        w.engine.mapSize = mapSize;
 
                     };
                 cd.parameterCount = 1;
@@ -1720,7 +1720,7 @@ Használat:
 
 
 
-                        w.engine.mapSize=(Fixed)(long)mapSize;
+                        w.engine.mapSize=mapSize;
                         // Seed right before generation: every DeterministicRandom draw advances
                         // the shared state, so any draw in between would give a different world
                         // from the same seeds.
@@ -1801,8 +1801,7 @@ cd.description = @"Kiírja a játék verzióját.";
 
         internal void setMapSize(int ms)
         {
-            // A whole number converted through long to Fixed, as SETMAPSIZE and START do.
-            engine.mapSize = (Fixed)(long)ms;
+            engine.mapSize = ms;
         }
 
         internal void setCenter(Vector3D v)

@@ -28,17 +28,17 @@ namespace SpaceTactics35
             List<ITrainable> t = new List<ITrainable>();
             // If this type is set up first, creating a U2Gatherer runs U2Gatherer's static list,
             // which creates a U2ColonyCenter before _trains and _cost here are assigned.
-            t.Add(new U2Gatherer(new VectorFixed(), (Fixed)0, true, null, null));
-            t.Add(new U2Scout(new VectorFixed(), (Fixed)0, true, null, null));
+            t.Add(new U2Gatherer(new VectorFixed(), 0, true, null, null));
+            t.Add(new U2Scout(new VectorFixed(), 0, true, null, null));
             t.Add(new U2RocketUpgrade());
             _trains = t;
             // getCost hands out this one array, so writing into it changes the cost of every
             // colony centre.
-            _cost = new Fixed[] { (Fixed)100, (Fixed)300 };
+            _cost = new Fixed[] { 100, 300 };
 
             // Registers a template that is not for building under key 1000. The static constructor
             // makes this run exactly once.
-            prototypes.Add(1000, new U2ColonyCenter(new VectorFixed(), (Fixed)0.0, false, null, null));
+            prototypes.Add(1000, new U2ColonyCenter(new VectorFixed(), 0, false, null, null));
 
         }
 
@@ -46,7 +46,7 @@ namespace SpaceTactics35
         /// This is an instance field initialiser, so every constructor call creates its own missile
         /// unit, and getWeapon returns it.
         /// </summary>
-        Unit weap = new U2FusionMissile(new VectorFixed((Fixed)0, (Fixed)0, (Fixed)0), (Fixed)0, false, null, null);
+        Unit weap = new U2FusionMissile(new VectorFixed(0, 0, 0), 0, false, null, null);
 
         public override bool isAutoAttackable()
         {
@@ -55,12 +55,12 @@ namespace SpaceTactics35
 
         public override Fixed getProjectileSpeed()
         {
-            return (Fixed)1000;
+            return 1000;
         }
 
         public override Fixed getLineOfSight()
         {
-            return (Fixed)3000;
+            return 3000;
         }
 
         public override object Clone()
@@ -70,17 +70,17 @@ namespace SpaceTactics35
 
         public override Fixed getSize()
         {
-            return (Fixed)200;
+            return 200;
         }
 
         public override Fixed getMaxHitPoints()
         {
-            return (Fixed)10000;
+            return 10000;
         }
 
         public override Fixed getAcceleration()
         {
-            return (Fixed)0.1;
+            return 0.1;
         }
 
         public override UnitBase getWeapon()
@@ -90,7 +90,7 @@ namespace SpaceTactics35
 
         public override Fixed getCooldownTime()
         {
-            return (Fixed)0.5;
+            return 0.5;
         }
 
         public override bool isInternalBuilt()
@@ -122,17 +122,17 @@ namespace SpaceTactics35
 
         public override Fixed getFusionArmor()
         {
-            return (Fixed)10;
+            return 10;
         }
 
         public override Fixed getOpticalArmor()
         {
-            return (Fixed)10;
+            return 10;
         }
 
         public override Fixed getElectricArmor()
         {
-            return (Fixed)10;
+            return 10;
         }
 
         /// <summary>
@@ -150,12 +150,12 @@ namespace SpaceTactics35
 
         public override Fixed getNormalArmor()
         {
-            return (Fixed)40;
+            return 40;
         }
 
         public override Fixed getTurnSpeed()
         {
-            return (Fixed)0.05;
+            return 0.05;
         }
 
         public override string getName()
@@ -197,7 +197,7 @@ namespace SpaceTactics35
 
         public override Fixed getTrainingTime()
         {
-            return (Fixed)600;
+            return 600;
         }
 
 
@@ -213,22 +213,22 @@ namespace SpaceTactics35
 
         public override Fixed getWorkRate()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         public override Fixed getCapacity()
         {
-            return (Fixed)3000;
+            return 3000;
         }
 
         public override Fixed getRange()
         {
-            return (Fixed)800;
+            return 800;
         }
 
         public override Fixed getDamage()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override UnitBase.DamageType getDamageType()
@@ -251,7 +251,7 @@ namespace SpaceTactics35
 
         public override Fixed getLifetime()
         {
-            return (Fixed)(-1);
+            return -1;
         }
     }
 }

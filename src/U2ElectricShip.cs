@@ -30,7 +30,7 @@ namespace SpaceTactics35
         /// <summary>
         /// Costs 150 of each resource, unlike the fusion ship's 0 and 300.
         /// </summary>
-        static Fixed[] cst = { (Fixed)150, (Fixed)150 };
+        static Fixed[] cst = { 150, 150 };
 
         public override object getTexture()
         {
@@ -63,17 +63,17 @@ namespace SpaceTactics35
         /// </summary>
         public override Fixed getElectricArmor()
         {
-            return (Fixed)20;
+            return 20;
         }
 
         public override Fixed getFusionArmor()
         {
-            return (Fixed)60;
+            return 60;
         }
 
         public override Fixed getOpticalArmor()
         {
-            return -(Fixed)20;
+            return -20;
         }
     }
 }

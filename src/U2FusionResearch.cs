@@ -10,7 +10,7 @@ namespace SpaceTactics35
         /// <summary>
         /// Costs 2500 of the second resource and none of the first.
         /// </summary>
-        static Fixed[] cst = { (Fixed)0, (Fixed)2500 };
+        static Fixed[] cst = { 0, 2500 };
         static Dictionary<Type, Upgrade> upgs = new Dictionary<Type, Upgrade>();
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace SpaceTactics35
 
         public override Fixed getTrainingTime()
         {
-            return (Fixed)300;
+            return 300;
         }
 
         public override Dictionary<Type, Upgrade> getUpgrades()

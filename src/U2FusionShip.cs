@@ -27,7 +27,7 @@ namespace SpaceTactics35
         /// Cost array shared by every instance; callers get the same array, so writing into it
         /// changes the price for all.
         /// </summary>
-        static Fixed[] cst = { Fixed.ZERO, (Fixed)300 };
+        static Fixed[] cst = { Fixed.ZERO, 300 };
         static Warehouse cntnt = new Warehouse();
         static Texture texture = null;
         /// <summary>
@@ -58,7 +58,7 @@ namespace SpaceTactics35
 
         public override Fixed getAcceleration()
         {
-            return (Fixed)150;
+            return 150;
         }
 
         public override Fixed getCapacity()
@@ -68,7 +68,7 @@ namespace SpaceTactics35
 
         public override Fixed getCooldownTime()
         {
-            return (Fixed)0.5;
+            return 0.5;
         }
 
         public override Fixed[] getCost()
@@ -93,12 +93,12 @@ namespace SpaceTactics35
         /// </summary>
         public override Fixed getElectricArmor()
         {
-            return -(Fixed)20;
+            return -20;
         }
 
         public override Fixed getFusionArmor()
         {
-            return (Fixed)20;
+            return 20;
         }
 
         /// <summary>
@@ -106,17 +106,17 @@ namespace SpaceTactics35
         /// </summary>
         public override Fixed getLifetime()
         {
-            return -(Fixed)1;
+            return -1;
         }
 
         public override Fixed getLineOfSight()
         {
-            return (Fixed)1000;
+            return 1000;
         }
 
         public override Fixed getMaxHitPoints()
         {
-            return (Fixed)400;
+            return 400;
         }
 
         public override string getName()
@@ -126,27 +126,27 @@ namespace SpaceTactics35
 
         public override Fixed getNormalArmor()
         {
-            return (Fixed)30;
+            return 30;
         }
 
         public override Fixed getOpticalArmor()
         {
-            return (Fixed)60;
+            return 60;
         }
 
         public override Fixed getProjectileSpeed()
         {
-            return (Fixed)1000;
+            return 1000;
         }
 
         public override Fixed getRange()
         {
-            return (Fixed)600;
+            return 600;
         }
 
         public override Fixed getSize()
         {
-            return (Fixed)60;
+            return 60;
         }
 
         public override object getSound()
@@ -168,7 +168,7 @@ namespace SpaceTactics35
 
         public override Fixed getTrainingTime()
         {
-            return (Fixed)20;
+            return 20;
         }
        
         protected override List<ITrainable> getTrains()
@@ -178,7 +178,7 @@ namespace SpaceTactics35
 
         public override Fixed getTurnSpeed()
         {
-            return (Fixed)2;
+            return 2;
         }
 
         public override UnitBase getWeapon()
@@ -188,7 +188,7 @@ namespace SpaceTactics35
 
         public override Fixed getWorkRate()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         public override bool isAutoAttackable()

@@ -35,21 +35,21 @@ namespace SpaceTactics35
         /// first, U2ColonyCenter's static constructor creates a U2Gatherer before this list and
         /// _cost are assigned.
         /// </summary>
-        private static List<ITrainable> _trains = new List<ITrainable>() { new U2DepositPlace(new VectorFixed(), (Fixed)0, true, null, null), new U2ColonyCenter(new VectorFixed(), (Fixed)0, true, null, null), new U2Hangar(new VectorFixed(), (Fixed)0, true, null, null), new U2Skylab(new VectorFixed(), (Fixed)0, true, null, null)};
+        private static List<ITrainable> _trains = new List<ITrainable>() { new U2DepositPlace(new VectorFixed(), 0, true, null, null), new U2ColonyCenter(new VectorFixed(), 0, true, null, null), new U2Hangar(new VectorFixed(), 0, true, null, null), new U2Skylab(new VectorFixed(), 0, true, null, null)};
         /// <summary>
         /// getCost hands out this one array to all gatherers, so changing an entry changes every
         /// gatherer's cost. The order of entries matches U2ColonyCenter's {100, 300}.
         /// </summary>
-        private static Fixed[] _cost = new Fixed[] { (Fixed)0, (Fixed)50 };
+        private static Fixed[] _cost = new Fixed[] { 0, 50 };
 
         public override Fixed getProjectileSpeed()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getLineOfSight()
         {
-            return (Fixed)500;
+            return 500;
         }
 
         public override object Clone()
@@ -59,17 +59,17 @@ namespace SpaceTactics35
 
         public override Fixed getSize()
         {
-            return (Fixed)30;
+            return 30;
         }
 
         public override Fixed getMaxHitPoints()
         {
-            return (Fixed)50;
+            return 50;
         }
 
         public override Fixed getAcceleration()
         {
-            return (Fixed)70;
+            return 70;
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace SpaceTactics35
 
         public override Fixed getCooldownTime()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         public override bool isInternalBuilt()
@@ -114,17 +114,17 @@ namespace SpaceTactics35
 
         public override Fixed getFusionArmor()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getOpticalArmor()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getElectricArmor()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         /// <summary>
@@ -153,12 +153,12 @@ namespace SpaceTactics35
 
         public override Fixed getTrainingTime()
         {
-            return (Fixed)(28.28);
+            return 28.28;
         }
 
         public override Fixed getTurnSpeed()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         public override string getName()
@@ -178,7 +178,7 @@ namespace SpaceTactics35
 
         public override Fixed getNormalArmor()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         /// <summary>
@@ -202,22 +202,22 @@ namespace SpaceTactics35
 
         public override Fixed getWorkRate()
         {
-            return (Fixed)(0.707);
+            return 0.707;
         }
 
         public override Fixed getCapacity()
         {
-            return (Fixed)10;
+            return 10;
         }
 
         public override Fixed getRange()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getDamage()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override UnitBase.DamageType getDamageType()
@@ -232,7 +232,7 @@ namespace SpaceTactics35
 
         public override Fixed getLifetime()
         {
-            return (Fixed)(-1);
+            return -1;
         }
     }
 }

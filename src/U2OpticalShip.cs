@@ -30,7 +30,7 @@ namespace SpaceTactics35
         /// <summary>
         /// Costs only the first resource, the mirror of the fusion ship's 0 and 300.
         /// </summary>
-        static Fixed[] cst = { (Fixed)300, (Fixed)0 };
+        static Fixed[] cst = { 300, 0 };
 
         public override object getTexture()
         {
@@ -63,17 +63,17 @@ namespace SpaceTactics35
         /// </summary>
         public override Fixed getElectricArmor()
         {
-            return (Fixed)60;
+            return 60;
         }
 
         public override Fixed getFusionArmor()
         {
-            return -(Fixed)20;
+            return -20;
         }
 
         public override Fixed getOpticalArmor()
         {
-            return (Fixed)20;
+            return 20;
         }
         
     }

@@ -42,7 +42,7 @@ namespace SpaceTactics35
         }
         public override Fixed getDamage()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getSize()
@@ -104,22 +104,22 @@ namespace SpaceTactics35
 
         public override Fixed getFusionArmor()
         {
-            return (Fixed)10;
+            return 10;
         }
 
         public override Fixed getOpticalArmor()
         {
-            return (Fixed)10;
+            return 10;
         }
 
         public override Fixed getElectricArmor()
         {
-            return (Fixed)10;
+            return 10;
         }
 
         public override Fixed getNormalArmor()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Warehouse getStartingContent()
@@ -139,12 +139,12 @@ namespace SpaceTactics35
 
         public override Fixed getTurnSpeed()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getTrainingTime()
         {
-            return (Fixed)1200;
+            return 1200;
         }
 
         public override string getName()
@@ -168,17 +168,17 @@ namespace SpaceTactics35
 
         public override Fixed getWorkRate()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         public override Fixed getCapacity()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getRange()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override UnitBase.DamageType getDamageType()
@@ -195,7 +195,7 @@ namespace SpaceTactics35
         {
             // Minus one is used by the static buildings here, while missiles return positive
             // lifetimes; keep the sign convention when adding new buildings.
-            return (Fixed)(-1);
+            return -1;
         }
 
         public override Fixed getProjectileSpeed()
@@ -210,7 +210,7 @@ namespace SpaceTactics35
 
         public override Fixed getLineOfSight()
         {
-            return (Fixed)2000;
+            return 2000;
         }
 
         public override object getTexture()
@@ -280,7 +280,7 @@ namespace SpaceTactics35
         /// Two-element cost arrays appear throughout; the index order must match what the cost
         /// consumer expects, and every unit and research here keeps that same order.
         /// </summary>
-        static Fixed[] cst = { (Fixed)240, (Fixed)0 };
+        static Fixed[] cst = { 240, 0 };
         public override Fixed[] getCost()
         {
             return cst;
@@ -325,7 +325,7 @@ namespace SpaceTactics35
 
         public override Fixed getSize()
         {
-            return (Fixed)15;
+            return 15;
         }
 
         public override Fixed getMaxHitPoints()
@@ -443,17 +443,17 @@ namespace SpaceTactics35
 
         public override Fixed getWorkRate()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         public override Fixed getCapacity()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getRange()
         {
-            return (Fixed)0;
+            return 0;
 
         }
 
@@ -471,7 +471,7 @@ namespace SpaceTactics35
 
         public override Fixed getLifetime()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         public override Fixed getProjectileSpeed()
@@ -496,7 +496,7 @@ namespace SpaceTactics35
 
         public override Fixed getTrainingTime()
         {
-            return (Fixed)1;
+            return 1;
         }
     }
 
@@ -519,12 +519,12 @@ namespace SpaceTactics35
         /// </summary>
         public override Fixed getTurnSpeed()
         {
-            return (Fixed)(3);
+            return 3;
         }
 
         public override Fixed getAcceleration()
         {
-            return (Fixed)1000;
+            return 1000;
         }
 
         static Texture tex;
@@ -568,7 +568,7 @@ namespace SpaceTactics35
     {
         public override Fixed getTrainingTime()
         {
-            return (Fixed)200;
+            return 200;
         }
 
         public override string getName()
@@ -582,7 +582,7 @@ namespace SpaceTactics35
         /// instance itself is never read here.
         /// </summary>
         static Unit u = new U2Hangar(new VectorFixed(), 0, false, null, null);
-        static Fixed[] cost = { (Fixed)500, (Fixed)500 };
+        static Fixed[] cost = { 500, 500 };
 
         /// <summary>
         /// Static constructor runs once per type, so every instance and every Clone shares the same
@@ -625,7 +625,7 @@ namespace SpaceTactics35
     {
         public override Fixed getTrainingTime()
         {
-            return (Fixed)200;
+            return 200;
         }
 
         public override string getName()
@@ -635,7 +635,7 @@ namespace SpaceTactics35
         static Upgrade ug = new Upgrade();
         static Dictionary<Type, Upgrade> upgrades = new Dictionary<Type, Upgrade>();
         static Unit u = new U2Hangar(new VectorFixed(), 0, false, null, null);
-        static Fixed[] cost = { (Fixed)500, (Fixed)500 };
+        static Fixed[] cost = { 500, 500 };
         static U2PlasmaWeaponResearch()
         {
             ug.upgraders = new List<IUpgrader>();
@@ -663,7 +663,7 @@ namespace SpaceTactics35
     {
         public override Fixed getTrainingTime()
         {
-            return (Fixed)200;
+            return 200;
         }
 
         public override string getName()
@@ -673,7 +673,7 @@ namespace SpaceTactics35
         static Upgrade ug = new Upgrade();
         static Dictionary<Type, Upgrade> upgrades = new Dictionary<Type, Upgrade>();
         static Unit u = new U2Hangar(new VectorFixed(), 0, false, null, null);
-        static Fixed[] cost = { (Fixed)500, (Fixed)500 };
+        static Fixed[] cost = { 500, 500 };
         static U2OpticalResearch()
         {
             ug.upgraders = new List<IUpgrader>();
@@ -700,7 +700,7 @@ namespace SpaceTactics35
     {
         public override Fixed getTrainingTime()
         {
-            return (Fixed)200;
+            return 200;
         }
 
         public override string getName()
@@ -710,7 +710,7 @@ namespace SpaceTactics35
         static Upgrade ug = new Upgrade();
         static Dictionary<Type, Upgrade> upgrades = new Dictionary<Type, Upgrade>();
         static Unit u = new U2Hangar(new VectorFixed(), 0, false, null, null);
-        static Fixed[] cost = { (Fixed)500, (Fixed)500 };
+        static Fixed[] cost = { 500, 500 };
         static U2FusionArmorResearch()
         {
             ug.upgraders = new List<IUpgrader>();
@@ -753,7 +753,7 @@ namespace SpaceTactics35
 
         public override Fixed getSize()
         {
-            return (Fixed)50;
+            return 50;
         }
 
         public override Fixed getMaxHitPoints()
@@ -763,7 +763,7 @@ namespace SpaceTactics35
 
         public override Fixed getAcceleration()
         {
-            return (Fixed)150;
+            return 150;
         }
 
         public override UnitBase getWeapon()
@@ -773,7 +773,7 @@ namespace SpaceTactics35
 
         public override Fixed getCooldownTime()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         public override bool isDepositPlace()
@@ -866,17 +866,17 @@ namespace SpaceTactics35
 
         public override Fixed getWorkRate()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         public override Fixed getCapacity()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getRange()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override UnitBase.DamageType getDamageType()
@@ -892,12 +892,12 @@ namespace SpaceTactics35
 
         public override Fixed getLifetime()
         {
-            return (Fixed)15;
+            return 15;
         }
 
         public override Fixed getProjectileSpeed()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override bool isAutoAttackable()
@@ -907,7 +907,7 @@ namespace SpaceTactics35
 
         public override Fixed getLineOfSight()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         static Texture tex = null;
@@ -920,7 +920,7 @@ namespace SpaceTactics35
 
         public override Fixed getTrainingTime()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         static OpenALAdvBuffer expsnd = null;
@@ -942,7 +942,7 @@ namespace SpaceTactics35
     {
         public override Fixed getTrainingTime()
         {
-            return (Fixed)200;
+            return 200;
         }
 
         public override string getName()
@@ -952,7 +952,7 @@ namespace SpaceTactics35
         static Upgrade ug = new Upgrade();
         static Dictionary<Type, Upgrade> upgrades = new Dictionary<Type, Upgrade>();
         static Unit u = new U2Hangar(new VectorFixed(), 0, false, null, null);
-        static Fixed[] cost = { (Fixed)500, (Fixed)500 };
+        static Fixed[] cost = { 500, 500 };
 
         static U2MegaMissileResearch()
         {
@@ -980,7 +980,7 @@ namespace SpaceTactics35
     {
         public override Fixed getTrainingTime()
         {
-            return (Fixed)600;
+            return 600;
         }
 
         public override string getName()
@@ -990,7 +990,7 @@ namespace SpaceTactics35
         static Upgrade ug = new Upgrade();
         static Dictionary<Type, Upgrade> upgrades = new Dictionary<Type, Upgrade>();
         static Unit u = new U2Hangar(new VectorFixed(), 0, false, null, null);
-        static Fixed[] cost = { (Fixed)500, (Fixed)500 };
+        static Fixed[] cost = { 500, 500 };
 
         static U2TurboRegeneratorResearch()
         {
@@ -1018,7 +1018,7 @@ namespace SpaceTactics35
     {
         public override Fixed getTrainingTime()
         {
-            return (Fixed)600;
+            return 600;
         }
 
         public override string getName()
@@ -1031,7 +1031,7 @@ namespace SpaceTactics35
         /// <summary>
         /// Costs four times the basic researches: 2000 of each resource instead of 500.
         /// </summary>
-        static Fixed[] cost = { (Fixed)2000, (Fixed)2000 };
+        static Fixed[] cost = { 2000, 2000 };
 
         static U2MuonGunResearch()
         {
@@ -1058,7 +1058,7 @@ namespace SpaceTactics35
     {
         public override Fixed getTrainingTime()
         {
-            return (Fixed)600;
+            return 600;
         }
 
         public override string getName()
@@ -1071,7 +1071,7 @@ namespace SpaceTactics35
         /// <summary>
         /// The most expensive research here; it unlocks the Skylab station for the hangar to build.
         /// </summary>
-        static Fixed[] cost = { (Fixed)5000, (Fixed)6000 };
+        static Fixed[] cost = { 5000, 6000 };
 
         static U2SkylabResearch()
         {
@@ -1134,7 +1134,7 @@ namespace SpaceTactics35
         }
         public override Fixed getDamage()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getSize()
@@ -1194,22 +1194,22 @@ namespace SpaceTactics35
 
         public override Fixed getFusionArmor()
         {
-            return (Fixed)10;
+            return 10;
         }
 
         public override Fixed getOpticalArmor()
         {
-            return (Fixed)10;
+            return 10;
         }
 
         public override Fixed getElectricArmor()
         {
-            return (Fixed)10;
+            return 10;
         }
 
         public override Fixed getNormalArmor()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Warehouse getStartingContent()
@@ -1229,7 +1229,7 @@ namespace SpaceTactics35
 
         public override Fixed getTurnSpeed()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override string getName()
@@ -1251,17 +1251,17 @@ namespace SpaceTactics35
 
         public override Fixed getWorkRate()
         {
-            return (Fixed)1;
+            return 1;
         }
 
         public override Fixed getCapacity()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override Fixed getRange()
         {
-            return (Fixed)0;
+            return 0;
         }
 
         public override UnitBase.DamageType getDamageType()
@@ -1276,7 +1276,7 @@ namespace SpaceTactics35
 
         public override Fixed getLifetime()
         {
-            return (Fixed)(-1);
+            return -1;
         }
 
         public override Fixed getProjectileSpeed()
@@ -1291,7 +1291,7 @@ namespace SpaceTactics35
 
         public override Fixed getLineOfSight()
         {
-            return (Fixed)2000;
+            return 2000;
         }
 
         public override object getTexture()
@@ -1303,7 +1303,7 @@ namespace SpaceTactics35
 
         public override Fixed getTrainingTime()
         {
-            return (Fixed)1200; 
+            return 1200; 
         }
     }
 
