@@ -288,8 +288,8 @@ namespace SpaceTactics35
                             SelectionStruct ss = new SelectionStruct();
                             ss.player = this;
                             ss.unit = u;
-                            ss.updateGUIStruct = (UpdateGUIStruct)updateGUIData;
-                            ((GLUILinkText)gb1).setClickAction(
+                            ss.updateGUIStruct = ugs;
+                            gb1.setClickAction(
                                 delegate(object arg, MouseEventArgs e, double x, double y) {
                                     // Left click keeps only this unit selected. Right click
                                     // deselects only this unit. Other buttons are ignored.
@@ -356,7 +356,7 @@ namespace SpaceTactics35
                                         ugi.maxHP,
                                         ugi.count
                                     ));
-                            ((GLUILinkText)gb1).setClickAction(
+                            gb1.setClickAction(
                                 delegate(object arg, MouseEventArgs e, double x, double y) {
                                     SubGroupSelectStruct ss2 = (SubGroupSelectStruct)arg;
                                     Player plr = ss2.owner;
@@ -388,7 +388,7 @@ namespace SpaceTactics35
                         UnitGroupSelectStruct ugss = new UnitGroupSelectStruct();
                         ugss.owner = this;
                         ugss.type = kvp.Key;
-                        ((GLUILinkText)gb1).setClickAction(
+                        gb1.setClickAction(
                             delegate(object arg, MouseEventArgs e, double x, double y) {
                                 UnitGroupSelectStruct ugss2 = (UnitGroupSelectStruct)arg;
                                 Player plr = ugss2.owner;
@@ -401,7 +401,7 @@ namespace SpaceTactics35
                     }
                 }
                 gb1 = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT, "Egységek megállítása");
-                ((GLUILinkText)gb1).setClickAction(
+                gb1.setClickAction(
                     delegate(object arg, MouseEventArgs e, double x, double y) {
                         Player plr = (Player)arg;
                         plr.stopSelectedUnits();
@@ -431,7 +431,7 @@ namespace SpaceTactics35
                         TrainingStruct ts = new TrainingStruct();
                         ts.trainee = i; ts.trainer = shownTrainers; ts.plr = this;
                         ts.gluiControls = ugs.controls; ts.ghostUnit = ghost;
-                        ((GLUILinkText)gb1).setClickAction(
+                        gb1.setClickAction(
                             delegate(object arg, MouseEventArgs e, double x, double y) {
                                 TrainingStruct certainTs = (TrainingStruct)arg;
                                 if (certainTs.trainer.Count < 1) return;
@@ -462,7 +462,7 @@ namespace SpaceTactics35
                                 } else if (certainTs.ghostUnit.content == null &&
                                         certainTs.trainer[0].getOwner().getResources().hasEnoughResources(trainee2.getCost())
                                     ) {
-                                    certainTs.ghostUnit.content = (UnitBase)((UnitBase)trainee2).CloneFor(certainTs.trainer[0].getOwner());
+                                    certainTs.ghostUnit.content = ((UnitBase)trainee2).CloneFor(certainTs.trainer[0].getOwner());
                                     certainTs.trainer[0].setUserDataOn(certainTs.ghostUnit.content);
                                 }
                             }
@@ -475,7 +475,7 @@ namespace SpaceTactics35
                     gb1 = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
                         "--Képzési lista ismétlése--"
                      );
-                    ((GLUILinkText)gb1).setClickAction(
+                    gb1.setClickAction(
                             delegate(object arg, MouseEventArgs e, double x, double y) {
                                 // Receives a copy of the selection the button was made for and
                                 // queues a repeat toggle for all of its units.
@@ -504,7 +504,7 @@ namespace SpaceTactics35
                 UnitBase master = selectedUnits[0];
                 posy += SPACING;
                 gb1 = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT, "Egységek megállítása");
-                ((GLUILinkText)gb1).setClickAction(
+                gb1.setClickAction(
                     delegate(object arg, MouseEventArgs e, double x, double y) {
                         Player plr = (Player)arg;
                         plr.stopSelectedUnits();

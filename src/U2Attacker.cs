@@ -69,8 +69,7 @@ namespace SpaceTactics35
 
         public override object Clone()
         {
-            // The cast only checks the type; copying is done entirely by the base clone.
-            return (U2Attacker)base.Clone();
+            return base.Clone();
         }
 
         public override Fixed getSize()

@@ -65,7 +65,7 @@ namespace SpaceTactics35
 
         public override object Clone()
         {
-            return (U2ColonyCenter)base.Clone();
+            return base.Clone();
         }
 
         public override Fixed getSize()

@@ -57,7 +57,7 @@ namespace SpaceTactics35
 
         public override object Clone()
         {
-            return (U2ExplodingCrystal)base.Clone();
+            return base.Clone();
         }
 
         public override Fixed getSize()

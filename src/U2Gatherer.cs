@@ -54,7 +54,7 @@ namespace SpaceTactics35
 
         public override object Clone()
         {
-            return (U2Gatherer)base.Clone();
+            return base.Clone();
         }
 
         public override Fixed getSize()
@@ -142,11 +142,11 @@ namespace SpaceTactics35
 
         override public object getTexture()
         {
-            // The resource is cast, not copied into a new Bitmap as in U2ColonyCenter. After the
-            // first call, every gatherer shares the texture.
+            // The resource is used as it is, not copied into a new Bitmap as in U2ColonyCenter.
+            // After the first call, every gatherer shares the texture.
             if (texture == null)
             {
-                texture = new Texture(((Bitmap)SpaceTactics35.Properties.Resources.tex_u2gatherer));
+                texture = new Texture(SpaceTactics35.Properties.Resources.tex_u2gatherer);
             }
             return texture;
         }

@@ -60,7 +60,7 @@ namespace SpaceTactics35
 
         public override object Clone()
         {
-            return (U2SimpleMissile)base.Clone();
+            return base.Clone();
         }
 
         public override Fixed getDamage()

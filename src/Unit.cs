@@ -75,11 +75,11 @@ namespace SpaceTactics35
                     OpenGLLibrary.glVertex2f((float)((double)rallyPoint.x + 10), (float)((double)rallyPoint.y - 10));
                     OpenGLLibrary.glVertex2f((float)((double)rallyPoint.x - 10), (float)((double)rallyPoint.y + 10));
 
-                    OpenGLLibrary.glVertex2f((float)(double)rallyPoint.x, (float)((double)rallyPoint.y-40));
-                    OpenGLLibrary.glVertex2f((float)(double)rallyPoint.x, (float)((double)rallyPoint.y+40));
+                    OpenGLLibrary.glVertex2f((float)rallyPoint.x, (float)((double)rallyPoint.y-40));
+                    OpenGLLibrary.glVertex2f((float)rallyPoint.x, (float)((double)rallyPoint.y+40));
 
-                    OpenGLLibrary.glVertex2f((float)((double)rallyPoint.x + 40), (float)(double)rallyPoint.y);
-                    OpenGLLibrary.glVertex2f((float)((double)rallyPoint.x - 40), (float)(double)rallyPoint.y);
+                    OpenGLLibrary.glVertex2f((float)((double)rallyPoint.x + 40), (float)rallyPoint.y);
+                    OpenGLLibrary.glVertex2f((float)((double)rallyPoint.x - 40), (float)rallyPoint.y);
 
                     OpenGLLibrary.glEnd();
                 }
@@ -89,7 +89,7 @@ namespace SpaceTactics35
             // corner at size from the centre, so the square's side is about 1.41*size before
             // rotation.
             Vector3D ad = new Vector3D((double)size * 0.707, (double)-size * 0.707, 0);
-            ad.Rotate2D((double)angle);
+            ad.Rotate2D(angle);
 
             ((Texture)getTexture()).Bind();
             Vector3D color;
@@ -107,7 +107,7 @@ namespace SpaceTactics35
             double tmp1;
             // Fraction of maximum hit points; for a construction site hit points grow as it is
             // built, so 0.25 means a quarter built.
-            double constructionToGo = (double)(hitPoints / maxHitPoints);
+            double constructionToGo = hitPoints / maxHitPoints;
             double s = 1;
             if (beingConstructed)
             {
@@ -201,9 +201,9 @@ namespace SpaceTactics35
                     // Line from the centre towards the facing direction, rotated with the unit, so
                     // the orientation of an unfinished building shows.
                     Vector3D ad2 = new Vector3D((double)size * 0.707, 0, 0);
-                    ad2.Rotate2D((double)angle);
+                    ad2.Rotate2D(angle);
                     OpenGLLibrary.glBegin(OpenGLLibrary.GL_LINES);
-                    OpenGLLibrary.glVertex2f((float)(double)position.x, (float)(double)position.y);
+                    OpenGLLibrary.glVertex2f((float)position.x, (float)position.y);
                     OpenGLLibrary.glVertex2f((float)((double)position.x + ad2.x), (float)((double)position.y + ad2.y));
                     OpenGLLibrary.glEnd();
                 }
@@ -334,8 +334,8 @@ namespace SpaceTactics35
 
 
             // Rotate positional things.
-            double cosPhi = Math.Cos((double)angle);
-            double sinPhi = Math.Sin((double)angle);
+            double cosPhi = Math.Cos(angle);
+            double sinPhi = Math.Sin(angle);
             t = pos2.x * cosPhi - pos2.y * sinPhi;
             double w = pos2.x * sinPhi + pos2.y * cosPhi;
             pos2.x = t;

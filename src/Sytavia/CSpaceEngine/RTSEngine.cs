@@ -543,8 +543,8 @@ namespace Sytavia.CSpaceEngine
             {
                 if (h == null || c.issuerId != h.getId() || c.actionType == UnitBase.Action.PLACE_BUILDING || c.selectedUnitIds == null)
                     continue;
-                float x = (float)(double)c.target.x;
-                float y = (float)(double)c.target.y;
+                float x = (float)c.target.x;
+                float y = (float)c.target.y;
                 OpenGLLibrary.glVertex2f(x - 15, y);
                 OpenGLLibrary.glVertex2f(x + 15, y);
                 OpenGLLibrary.glVertex2f(x, y - 15);

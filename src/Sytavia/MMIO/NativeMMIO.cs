@@ -113,7 +113,7 @@ namespace Sytavia.MMIO
          /// </summary>
          public static UInt32 mmioFOURCC(byte ch0, byte ch1, byte ch2, byte ch3)
          {
-             return (UInt32)( ( (UInt32)ch0)| ((UInt32)ch1<<8) |
+             return ((UInt32)ch0 | ((UInt32)ch1<<8) |
                  ((UInt32)ch2 << 16) | ((UInt32)ch3 << 24));
          }
 
