@@ -94,28 +94,27 @@ namespace SpaceTactics35
             // Unbinds the texture so the black background and the lines below are drawn as flat
             // colors.
             Texture.BindNone();
-            // Vertical center of the minimap, 0.15*aspect above the bottom edge (GUI y grows
-            // downward). With aspect 1.5, bgY is 0.775 and the map reaches up to 0.55.
-            double bgY = 1.0 - 0.15 * aspectRatio;
+            // Vertical center of the minimap, MINIMAPSIZE*aspect above the bottom edge (GUI y
+            // grows downward). With aspect 1.5, bgY is 0.775 and the map reaches up to 0.55.
+            double bgY = 1.0 - St35Window.MINIMAPSIZE * aspectRatio;
 
             OpenGLLibrary.glColor3f(0, 0, 0);
             OpenGLLibrary.glBegin(OpenGLLibrary.GL_QUADS);
-            OpenGLLibrary.glVertex2f(-0.7f, (float)(bgY - 0.15 * aspectRatio));
+            OpenGLLibrary.glVertex2f(-0.7f, (float)(bgY - St35Window.MINIMAPSIZE * aspectRatio));
             OpenGLLibrary.glVertex2f(-0.7f, 1.0f);
             OpenGLLibrary.glVertex2f(-1.0f, 1.0f);
-            OpenGLLibrary.glVertex2f(-1.0f, (float)(bgY - 0.15 * aspectRatio));
+            OpenGLLibrary.glVertex2f(-1.0f, (float)(bgY - St35Window.MINIMAPSIZE * aspectRatio));
             OpenGLLibrary.glEnd();
             OpenGLLibrary.glColor3f(1, 1, 1);
             OpenGLLibrary.glBegin(OpenGLLibrary.GL_LINE_LOOP);
-            // Traces a 50-segment ellipse around the minimap center. CONTROLS_Y (-0.85) is used
-            // here as the x coordinate of the center.
+            // Traces a 50-segment ellipse around the minimap center.
             for (int i = 0; i < 50; i++) { 
                 double angle = i * 2.0 * Math.PI / 50;
                 double y = Math.Sin(angle);
                 double x = Math.Cos(angle);
                 OpenGLLibrary.glVertex2f(
-                    (float)(CONTROLS_Y + 0.15 * x),
-                    (float)(bgY - 0.15 * aspectRatio * y));
+                    (float)(St35Window.MINIMAPLEFT + St35Window.MINIMAPSIZE * x),
+                    (float)(bgY - St35Window.MINIMAPSIZE * aspectRatio * y));
             }
             OpenGLLibrary.glEnd();
 
@@ -126,9 +125,9 @@ namespace SpaceTactics35
                 attackedIsWhite = !attackedIsWhite;
             }
             OpenGLLibrary.glPointSize(3.0f);
-            // Maps world coordinates to minimap units, so a position of ±mapSize lands on the 0.15
-            // radius of the map.
-            double dotScale = 0.15 / hoster.mapSize;
+            // Maps world coordinates to minimap units, so a position of ±mapSize lands on the
+            // MINIMAPSIZE radius of the map.
+            double dotScale = St35Window.MINIMAPSIZE / hoster.mapSize;
             double dotScaleAsp = dotScale * aspectRatio;
             OpenGLLibrary.glBegin(OpenGLLibrary.GL_POINTS);
             // Other players' units visible to this player, drawn in their owner's color. Only the
@@ -143,7 +142,7 @@ namespace SpaceTactics35
                 Vector3D color = u.getOwner().getColor();
                 OpenGLLibrary.glColor3f((float)color.x, (float)color.y, (float)color.z);
                 OpenGLLibrary.glVertex2f(
-                    (float)(CONTROLS_Y + p.x),
+                    (float)(St35Window.MINIMAPLEFT + p.x),
                     (float)(bgY + p.y)
                     );
             }
@@ -157,7 +156,7 @@ namespace SpaceTactics35
                 } else
                     OpenGLLibrary.glColor3f((float)color.x, (float)color.y, (float)color.z);
                 OpenGLLibrary.glVertex2f(
-                    (float)(CONTROLS_Y + p.x),
+                    (float)(St35Window.MINIMAPLEFT + p.x),
                     (float)(bgY + p.y)
                     );
             }
@@ -166,7 +165,7 @@ namespace SpaceTactics35
             // Clips the viewport rectangle to the bottom-left corner area, 15% of the window
             // width, so it cannot spill past the minimap.
             OpenGLLibrary.glEnable(OpenGLLibrary.GL_SCISSOR_TEST);
-            OpenGLLibrary.glScissor(0, 0, (int)(win.Width * 0.15), (int)(win.Height * aspectRatio * 0.15));
+            OpenGLLibrary.glScissor(0, 0, (int)(win.Width * St35Window.MINIMAPSIZE), (int)(win.Height * aspectRatio * St35Window.MINIMAPSIZE));
 
             OpenGLLibrary.glColor3f(1, 1, 1);
             Vector3D center = win.getCenter();
@@ -177,25 +176,25 @@ namespace SpaceTactics35
             vp.x *= dotScale;
             vp.y *= dotScaleAsp;
             OpenGLLibrary.glVertex2f(
-                (float)(CONTROLS_Y + vp.x),
+                (float)(St35Window.MINIMAPLEFT + vp.x),
                 (float)(bgY + vp.y));
             vp = new Vector3D(center.x + win.getRecZoom() * aspectRatio, center.y - win.getRecZoom(), 0);
             vp.x *= dotScale;
             vp.y *= dotScaleAsp;
             OpenGLLibrary.glVertex2f(
-                (float)(CONTROLS_Y + vp.x),
+                (float)(St35Window.MINIMAPLEFT + vp.x),
                 (float)(bgY + vp.y));
             vp = new Vector3D(center.x + win.getRecZoom() * aspectRatio, center.y + win.getRecZoom(), 0);
             vp.x *= dotScale;
             vp.y *= dotScaleAsp;
             OpenGLLibrary.glVertex2f(
-                (float)(CONTROLS_Y + vp.x),
+                (float)(St35Window.MINIMAPLEFT + vp.x),
                 (float)(bgY + vp.y));
             vp = new Vector3D(center.x - win.getRecZoom() * aspectRatio, center.y + win.getRecZoom(), 0);
             vp.x *= dotScale;
             vp.y *= dotScaleAsp;
             OpenGLLibrary.glVertex2f(
-                (float)(CONTROLS_Y + vp.x),
+                (float)(St35Window.MINIMAPLEFT + vp.x),
                 (float)(bgY + vp.y));
             OpenGLLibrary.glEnd();
             // Scissor must be turned off again, or later drawing would be clipped as well.
@@ -257,12 +256,12 @@ namespace SpaceTactics35
                     St35Window wnd = ugs.appWin;
                     RTSEngine eng = ugs.appWin.engine;
                     // Converts the click back to world space, the inverse of the minimap scaling:
-                    // the offset from the map center divided by the 0.15 radius, times mapSize. A
-                    // click at the center gives 0.
-                    double blackPoint = 0.15 * ugs.aspectRatio;
+                    // the offset from the map center divided by the MINIMAPSIZE radius, times
+                    // mapSize. A click at the center gives 0.
+                    double blackPoint = St35Window.MINIMAPSIZE * ugs.aspectRatio;
                     wnd.setCenter(
                         new Vector3D( 
-                            (x - 0.15) / 0.15 * eng.mapSize,
+                            (x - St35Window.MINIMAPSIZE) / St35Window.MINIMAPSIZE * eng.mapSize,
                             (y - blackPoint) / blackPoint * eng.mapSize,
                             0));
             };
