@@ -243,7 +243,6 @@ namespace SpaceTactics35
             bool singleSelected = (selectedUnits.Count == 1);
             bool manySelected = (selectedUnits.Count > 1);
             bool homogeneous = (iUnits.Count == 1);
-            bool nonHomogeneous = (iUnits.Count > 1);
 
             double posy = 0;
             // With a single unit, the list starts BUTTON_WIDTH higher, leaving room for that
@@ -251,7 +250,7 @@ namespace SpaceTactics35
             if (singleSelected) posy = BUTTON_WIDTH;
             
             // Invisible control over the minimap. Clicking or dragging it recenters the camera.
-            GLUILinkText gb1 = new GLUILinkText(-1, 1 - 0.3 * ugs.aspectRatio, 0.3, 0.3 * ugs.aspectRatio,String.Empty);
+            GLUILinkText button = new GLUILinkText(-1, 1 - 0.3 * ugs.aspectRatio, 0.3, 0.3 * ugs.aspectRatio,String.Empty);
             MouseAction ma = delegate(object arg, MouseEventArgs e, double x, double y) {
                     St35Window wnd = ugs.appWin;
                     RTSEngine eng = ugs.appWin.engine;
@@ -266,17 +265,17 @@ namespace SpaceTactics35
                             0));
             };
 
-            gb1.setClickAction(ma, ugs);
-            gb1.setDragAction(ma, ugs);
+            button.setClickAction(ma, ugs);
+            button.setDragAction(ma, ugs);
 
-            ugs.controls.Add(gb1);
+            ugs.controls.Add(button);
 
             if (manySelected) {
                 if (homogeneous) {
                     // Fewer than 10 units of one type get one button each.
                     if (selectedUnits.Count < 10) { // List every unit if the number of selection is small enought.
                         foreach (UnitBase u in selectedUnits) {
-                            gb1 = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
+                            button = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
                                 String.Format("{0} {1}/{2} {3}",
                                     u.getName(),
                                     u.getHitPoints(),
@@ -288,7 +287,7 @@ namespace SpaceTactics35
                             ss.player = this;
                             ss.unit = u;
                             ss.updateGUIStruct = ugs;
-                            gb1.setClickAction(
+                            button.setClickAction(
                                 delegate(object arg, MouseEventArgs e, double x, double y) {
                                     // Left click keeps only this unit selected. Right click
                                     // deselects only this unit. Other buttons are ignored.
@@ -309,7 +308,7 @@ namespace SpaceTactics35
                                     ss2.player.forceUpdateGUI(ss2.updateGUIStruct);
                                 },
                                 ss);
-                            ugs.controls.Add(gb1);
+                            ugs.controls.Add(button);
                             posy += SPACING;
                         }
                     } else {
@@ -348,14 +347,14 @@ namespace SpaceTactics35
                                 ugi.maxHP += selectedUnits[i].getMaxHitPoints();
                             }
                 
-                            gb1 = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
+                            button = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
                                     String.Format("{0} {1}/{2} × {3}",
                                         ugi.name,
                                         ugi.hp,
                                         ugi.maxHP,
                                         ugi.count
                                     ));
-                            gb1.setClickAction(
+                            button.setClickAction(
                                 delegate(object arg, MouseEventArgs e, double x, double y) {
                                     SubGroupSelectStruct ss2 = (SubGroupSelectStruct)arg;
                                     Player plr = ss2.owner;
@@ -369,7 +368,7 @@ namespace SpaceTactics35
                             divisor--;
                 
                             posy += SPACING;
-                            ugs.controls.Add(gb1);
+                            ugs.controls.Add(button);
                         }
                     }
                 } else {
@@ -377,7 +376,7 @@ namespace SpaceTactics35
                     // that type.
                     foreach (KeyValuePair<Type, UnitGroupInfo> kvp in iUnits) {
                         UnitGroupInfo u = kvp.Value;
-                        gb1 = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
+                        button = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
                                     String.Format("{0} {1}/{2} × {3}",
                                         u.name,
                                         u.hp,
@@ -387,26 +386,26 @@ namespace SpaceTactics35
                         UnitGroupSelectStruct ugss = new UnitGroupSelectStruct();
                         ugss.owner = this;
                         ugss.type = kvp.Key;
-                        gb1.setClickAction(
+                        button.setClickAction(
                             delegate(object arg, MouseEventArgs e, double x, double y) {
                                 UnitGroupSelectStruct ugss2 = (UnitGroupSelectStruct)arg;
                                 Player plr = ugss2.owner;
                                 plr.filterSelectedByType(ugss2.type);
                             }
                             , ugss);
-                        ugs.controls.Add(gb1);
+                        ugs.controls.Add(button);
 
                         posy += SPACING;
                     }
                 }
-                gb1 = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT, "Egységek megállítása");
-                gb1.setClickAction(
+                button = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT, "Egységek megállítása");
+                button.setClickAction(
                     delegate(object arg, MouseEventArgs e, double x, double y) {
                         Player plr = (Player)arg;
                         plr.stopSelectedUnits();
                     },
                     this);
-                ugs.controls.Add(gb1);
+                ugs.controls.Add(button);
             }
             // Training buttons take the first unit's list, which is valid because all selected
             // units share one type. An empty selection also yields no groups, so it never reaches
@@ -424,13 +423,13 @@ namespace SpaceTactics35
                         ITrainable trainee = trainerThings[i];
                         Fixed[] cost = trainee.getCost();
 
-                        gb1 = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
+                        button = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
                             String.Format("{0} ({1}Á, {2}V)", trainee.getName(), cost[0], cost[1])
                          );
                         TrainingStruct ts = new TrainingStruct();
                         ts.trainee = i; ts.trainer = shownTrainers; ts.plr = this;
                         ts.gluiControls = ugs.controls; ts.ghostUnit = ghost;
-                        gb1.setClickAction(
+                        button.setClickAction(
                             delegate(object arg, MouseEventArgs e, double x, double y) {
                                 TrainingStruct certainTs = (TrainingStruct)arg;
                                 if (certainTs.trainer.Count < 1) return;
@@ -466,15 +465,15 @@ namespace SpaceTactics35
                                 }
                             }
                             , ts);
-                        ugs.controls.Add(gb1);
+                        ugs.controls.Add(button);
 
                         posy += SPACING;
                     }
 
-                    gb1 = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
+                    button = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
                         "--Képzési lista ismétlése--"
                      );
-                    gb1.setClickAction(
+                    button.setClickAction(
                             delegate(object arg, MouseEventArgs e, double x, double y) {
                                 // Receives a copy of the selection the button was made for and
                                 // queues a repeat toggle for all of its units.
@@ -494,7 +493,7 @@ namespace SpaceTactics35
                                 trainers[0].getOwner().getEngine().addToPending(cs);
                             }
                             , shownTrainers);
-                    ugs.controls.Add(gb1);
+                    ugs.controls.Add(button);
                 }
             }
             // A single unit also shows its own stop button and its training queue in the right
@@ -502,14 +501,14 @@ namespace SpaceTactics35
             if (singleSelected) {
                 UnitBase master = selectedUnits[0];
                 posy += SPACING;
-                gb1 = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT, "Egységek megállítása");
-                gb1.setClickAction(
+                button = new GLUILinkText(CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT, "Egységek megállítása");
+                button.setClickAction(
                     delegate(object arg, MouseEventArgs e, double x, double y) {
                         Player plr = (Player)arg;
                         plr.stopSelectedUnits();
                     },
                     this);
-                ugs.controls.Add(gb1);
+                ugs.controls.Add(button);
                 // The queue column starts again from the bottom.
                 posy = 0;
                 ReadOnlyCollection<ITrainable> queue = master.getTrainingQueue();
@@ -525,13 +524,13 @@ namespace SpaceTactics35
                     if (being_trained == null) continue;
 
                     if (i != -1)
-                        gb1 = new GLUILinkText(QUEUE_CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
+                        button = new GLUILinkText(QUEUE_CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
                             String.Format("{0}",
                                 being_trained.getName()
                                 )
                         );
                     else
-                        gb1 = new GLUILinkTextWithProgressBar(QUEUE_CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
+                        button = new GLUILinkTextWithProgressBar(QUEUE_CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
                             String.Format("{0}",
                                 being_trained.getName()
                                 ), master.getTrainingProgress()
@@ -541,7 +540,7 @@ namespace SpaceTactics35
                     tcs.toCancel = i;
                     tcs.unit = master;
                     tcs.plr = this;
-                    gb1.setClickAction(
+                    button.setClickAction(
                         delegate(object arg, MouseEventArgs e, double x, double y) {
                             CommandStruct cs = new CommandStruct();
                             cs.actionType = UnitBase.Action.CANCEL_TRAINING; cs.angle = Fixed.ZERO; cs.eventAt = 0;
@@ -555,15 +554,15 @@ namespace SpaceTactics35
                         },
                         tcs
                     );
-                    ugs.controls.Add(gb1);
+                    ugs.controls.Add(button);
                     posy += SPACING;
                 }
                 // Only a label. It has no click action.
                 if (master.getRepeatQueue()) {
-                    gb1 = new GLUILinkText(QUEUE_CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
+                    button = new GLUILinkText(QUEUE_CONTROLS_X, CONTROLS_Y + posy, BUTTON_WIDTH, BUTTON_HEIGHT,
                         "--A lista ismétlődik--"
                         );
-                    ugs.controls.Add(gb1);
+                    ugs.controls.Add(button);
                 }
             }
         }

@@ -92,7 +92,6 @@ namespace SpaceTactics35
         static OpenALAdvBuffer sfxConnect = null;
 
         static int gameVersion;
-        static int pVersion;
 
         internal string nick = "<Játékos>";
         static int mouseMoveToGlUI = 0;
@@ -190,8 +189,7 @@ namespace SpaceTactics35
             AssemblyName name = program.GetName();
             // The assembly build number is the game version handed to the server and to every
             // client connection.
-            pVersion = name.Version.Build;
-            gameVersion = pVersion;
+            gameVersion = name.Version.Build;
 
 
             this.FormBorderStyle = FormBorderStyle.None;
