@@ -95,13 +95,13 @@ namespace SpaceTactics35
                 // 0.263, shown as "Arm(26%)". Armour 0 shows 0%. Keep these four rows on the same
                 // formula so the pages stay consistent.
                 contentBuilder.Append(String.Format("<tr><td>Normál páncél: </td><td>{0}</td></tr>",
-                    unit.getNormalArmor()+"  Arm("+Math.Round((1 - Math.Pow(0.97, (double)unit.getNormalArmor()))*100)+"%)"));
+                    unit.getNormalArmor()+"  Arm("+Math.Round((1 - Math.Pow(0.97, unit.getNormalArmor()))*100)+"%)"));
                 contentBuilder.Append(String.Format("<tr><td>Fúziós páncél: </td><td>{0} </td></tr>",
-                    unit.getFusionArmor()+"  Arm(" + Math.Round((1 - Math.Pow(0.97, (double)unit.getFusionArmor())) * 100) + "%)"));
+                    unit.getFusionArmor()+"  Arm(" + Math.Round((1 - Math.Pow(0.97, unit.getFusionArmor())) * 100) + "%)"));
                 contentBuilder.Append(String.Format("<tr><td>Optikai páncél: </td><td>{0} </td></tr>",
-                    unit.getOpticalArmor()+"  Arm(" + Math.Round((1 - Math.Pow(0.97, (double)unit.getOpticalArmor())) * 100) + "%)"));
+                    unit.getOpticalArmor()+"  Arm(" + Math.Round((1 - Math.Pow(0.97, unit.getOpticalArmor())) * 100) + "%)"));
                 contentBuilder.Append(String.Format("<tr><td>Elektromos páncél: </td><td>{0} </td></tr>",
-                    unit.getElectricArmor()+"  Arm(" + Math.Round((1 - Math.Pow(0.97, (double)unit.getElectricArmor())) * 100) + "%)"));
+                    unit.getElectricArmor()+"  Arm(" + Math.Round((1 - Math.Pow(0.97, unit.getElectricArmor())) * 100) + "%)"));
                 // A unit without a weapon object shows its own damage and type. Otherwise the
                 // weapon's name, damage and type are shown instead.
                 if (unit.getWeapon() == null)

@@ -275,7 +275,7 @@ namespace SpaceTactics35
             if (selfDestructive)
             {
                 // Blow up
-                sprites.Add(new ExplosionSprite((Vector3D)position, (double)(Fixed.sqrt(damage) * 30)));
+                sprites.Add(new ExplosionSprite((Vector3D)position, Fixed.sqrt(damage) * 30));
             }
             else
             {
@@ -295,7 +295,7 @@ namespace SpaceTactics35
                 {
                     x.x = (0.5 - StaticRandom.rnd.NextDouble()) * 2 * (double)size;
                     x.y = (0.5 - StaticRandom.rnd.NextDouble()) * 2 * (double)size;
-                    sprites.Add(new FireSprite((Vector3D)position + x, (double)size));
+                    sprites.Add(new FireSprite((Vector3D)position + x, size));
                 }
 
             }
